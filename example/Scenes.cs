@@ -3,12 +3,20 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
+
+[AttributeUsage(AttributeTargets.Method, AllowMultiple = true)]
+class SceneAttribute : Attribute
+{
+	public readonly string Name;
+	public SceneAttribute(string name) { Name = name; }
+}
 
 public static partial class Scenes
 {
 	static readonly Dictionary<string, Action> builders = new Dictionary<string, Action>(StringComparer.OrdinalIgnoreCase);
-	public static IEnumerable<string> Names => builders.Keys;
+	public static IEnumerable<string> Names { get { if (builders.Count == 0) Register(); return builders.Keys; } }
 
 	/// <summary>Starts the engine afresh with the named scene; the game's own level loads come back here.</summary>
 	public static void Load(string name)
@@ -25,12 +33,11 @@ public static partial class Scenes
 		else Engine.Out.WriteLine("no scene named " + name);
 	}
 
-	static partial void RegisterMore();
+	// Every method marked [Scene] builds the scene of that name.
 	static void Register()
 	{
-		builders["Practice"] = Practice;
-		builders["AvatarMaker"] = AvatarMakerScene;
-		RegisterMore();
+		foreach (MethodInfo m in typeof(Scenes).GetMethods(BindingFlags.Static | BindingFlags.NonPublic))
+			foreach (SceneAttribute a in m.GetCustomAttributes<SceneAttribute>()) builders[a.Name] = (Action)m.CreateDelegate(typeof(Action));
 	}
 
 	// Helpers for placeholders, as the imported assets would be.
@@ -58,6 +65,7 @@ public static partial class Scenes
 	}
 
 	/// <summary>The kicking practice: the player, the ball it kicks and a teammate that follows the ball.</summary>
+	[Scene("Practice")]
 	static void Practice()
 	{
 		Obj("SoccerPlayer", null, new Vector3(0, 0, -2));
@@ -72,6 +80,7 @@ public static partial class Scenes
 	}
 
 	/// <summary>The avatar maker: an avatar in its idle loop with shirt, shorts, hair and body to change.</summary>
+	[Scene("AvatarMaker")]
 	static void AvatarMakerScene()
 	{
 		GameObject avatar = Obj("Avatar");
