@@ -55,7 +55,9 @@ namespace UnityEngine
 		{
 			this.name = name;
 			Engine.objects.Add(this);
-			transform = (Transform)AddComponent(typeof(Transform));
+			transform = new Transform { gameObject = this };
+			components.Add(transform);
+			Engine.components.Add(transform);
 		}
 
 		public GameObject gameObject => this;
