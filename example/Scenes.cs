@@ -22,6 +22,7 @@ public static partial class Scenes
 	public static void Load(string name)
 	{
 		Engine.Reset();
+		ServiceManager.Reset();
 		Engine.SceneBuilder = Build;
 		Engine.BuildScene(() => Build(name));
 	}

@@ -36,6 +36,7 @@ namespace UnityEngine
 		/// <summary>Clears the scene and every engine state, as a fresh start of the player.</summary>
 		public static void Reset()
 		{
+			foreach (Object o in objects.Concat<Object>(components)) o.destroyed = true;
 			objects.Clear(); components.Clear(); invokes.Clear(); coroutines.Clear(); destroys.Clear(); loads.Clear();
 			pendingAwake = null;
 			Time.Reset();
