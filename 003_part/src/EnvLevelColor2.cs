@@ -75,12 +75,15 @@ public class EnvLevelColor2 : MonoBehaviour {
 	
 	void UpdateLevelColors(float hue){
 	
-		// The hue argument is not used in this loop; the shared material gets levelColor.
+		// Each object's colour with the level's hue, as in EnvLevelColor, becomes levelColor.
 		foreach(string objItem in objectsToColor)
 		{	
 				// Search returns null when the name is absent, and the next line then throws.
 				obj = transform.Search(objItem);
 				objColor = obj.renderer.material.color;
+				HSBColor hsbc = HSBColor.FromColor(objColor);
+				hsbc.h = hue;
+				levelColor = HSBColor.ToColor(hsbc);
 				// sharedMaterial is changed, so every renderer using that material changes too.
 				obj.renderer.sharedMaterial.color = levelColor;
 		}

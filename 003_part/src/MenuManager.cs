@@ -53,6 +53,7 @@ public class MenuManager : MonoBehaviour
 	public GameObject LockerAvatar;
 
 	public bool CheckingNetworkAlready = false;
+	public string PingAddress = "74.125.224.72";
 
 	// Global Accessor:
 	// ---------------------------------------------------------------------------
@@ -449,7 +450,7 @@ public class MenuManager : MonoBehaviour
 	{
 		CheckingNetworkAlready = true;
 		timedOutCheck = false;
-		Ping googPing = new Ping("74.125.224.72");
+		Ping googPing = new Ping(PingAddress);
 		_requestTime = Time.realtimeSinceStartup;
 		while(!googPing.isDone && Time.realtimeSinceStartup - _requestTime < timeOut)
 		{

@@ -44,6 +44,8 @@ namespace UnityEngine
 		readonly List<AnimationState> queue = new List<AnimationState>();
 		public AnimationClip clip;
 		public WrapMode wrapMode;
+		public bool playAutomatically = true;
+		bool autoPlayed;
 
 		/// <summary>The scene gives the clips, as the imported model would.</summary>
 		public void AddClip(AnimationClip clip, string newName)
@@ -93,6 +95,8 @@ namespace UnityEngine
 
 		internal override void Advance()
 		{
+			if (playAutomatically && !autoPlayed && clip != null && !isPlaying) Play();
+			autoPlayed = true;
 			foreach (AnimationState s in states.Where(x => x.enabled).ToList())
 			{
 				float before = s.time;
@@ -129,7 +133,7 @@ namespace UnityEngine
 		internal override void CopyTo(Component copy, Func<object, object> map)
 		{
 			Animation a = (Animation)copy;
-			a.clip = clip; a.wrapMode = wrapMode; a.enabled = enabled;
+			a.clip = clip; a.wrapMode = wrapMode; a.enabled = enabled; a.playAutomatically = playAutomatically;
 			a.states = states.Where(s => !s.queuedCopy).Select(s => new AnimationState { clip = s.clip, name = s.name, speed = s.speed, wrapMode = s.wrapMode }).ToList();
 		}
 	}

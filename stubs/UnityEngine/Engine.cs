@@ -64,6 +64,14 @@ namespace UnityEngine
 			foreach (Component c in list) if (Object.Alive(c) && c.gameObject.activeInHierarchy) Activate(c);
 		}
 
+		/// <summary>Makes the object a prefab: an inactive asset outside the scene, whose copies Instantiate makes live.</summary>
+		public static GameObject Prefab(GameObject g)
+		{
+			g.SetActive(false);
+			g.prefab = true;
+			return g;
+		}
+
 		public static GameObject Find(string name) =>
 			GameObject.Find(name) ?? objects.FirstOrDefault(g => Object.Alive(g) && g.name == name);
 
@@ -289,6 +297,7 @@ namespace UnityEngine
 			{
 				root = CopyTree(source.transform, null, map, pairs);
 				root.name = source.name + "(Clone)";
+				if (source.prefab) root.activeSelfValue = true;
 				root.layer = source.layer;
 				Func<object, object> remap = v => Remap(v, map);
 				foreach (var (from, to) in pairs) from.CopyTo(to, remap);

@@ -46,7 +46,7 @@ namespace UnityEngine
 	public sealed partial class GameObject : Object
 	{
 		internal readonly List<Component> components = new List<Component>();
-		internal bool activeSelfValue = true, keep;
+		internal bool activeSelfValue = true, keep, prefab;
 		public int layer;
 		public Transform transform { get; }
 
