@@ -85,8 +85,14 @@ public static class Host
 		Renderer r = g.renderer;
 		if (r != null) Engine.Print("show", "  Renderer.material = " + r.sharedMaterial.name + " " + r.sharedMaterial.color + " " + Text(r.sharedMaterial.mainTexture));
 		foreach (Component c in g.GetComponents<Component>())
+		{
 			foreach (FieldInfo f in c.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public))
 				Engine.Print("show", "  " + c.GetType().Name + "." + f.Name + " = " + Text(f.GetValue(c)));
+			// Properties of the scripts and plug-ins (SpriteText.Text ...); the engine's own are left out.
+			foreach (PropertyInfo p in c.GetType().GetProperties(BindingFlags.Instance | BindingFlags.Public | BindingFlags.DeclaredOnly))
+				if (p.CanRead && p.GetIndexParameters().Length == 0 && p.DeclaringType.Namespace != "UnityEngine")
+					Engine.Print("show", "  " + c.GetType().Name + "." + p.Name + " = " + Text(p.GetValue(c)));
+		}
 	}
 
 	static string Text(object v) => v is Array a ? "[" + string.Join(", ", a.Cast<object>().Select(Text)) + "]" : v is UnityEngine.Object o && !o ? "null" : Convert.ToString(v, CultureInfo.InvariantCulture);

@@ -27,8 +27,8 @@ public static partial class Scenes
 		["GameSelectIcons"] = 2, ["AvatarStationColors"] = 10, ["FemaleMesh"] = 1, ["MaleMesh"] = 1, ["HelpPanels"] = 7, ["ArrowBtns"] = 2,
 		["HighscoreList"] = 2, ["HighscoreHl"] = 3, ["HighscoreBtns"] = 3, ["GameModePage"] = 2, ["GameModeBtns"] = 2, ["GameModeBtnsGlow"] = 2,
 		["BaseSkin"] = 2, ["AvatarTexture"] = 2, ["LoaderMessages"] = 0, ["ArrowSlotPositions"] = 0,
-		["BoostLevels"] = 3, ["BoostLevelsBar"] = 3, ["Iceball"] = 2, ["Boosts"] = 6, ["GearBtnHighlights"] = 6, ["FilterHL"] = 5,
-		["LockerBtns"] = 6, ["HairSwatches"] = 10, ["SkinSwatches"] = 10, ["FemaleHairStyles"] = 6, ["MaleHairStyles"] = 6, ["MyStuffPos"] = 2,
+		["BoostLevels"] = 3, ["BoostLevelsBar"] = 3, ["Iceball"] = 2, ["Boosts"] = 6, ["GearBtnHighlights"] = 7, ["FilterHL"] = 6,
+		["LockerBtns"] = 7, ["HairSwatches"] = 10, ["SkinSwatches"] = 10, ["FemaleHairStyles"] = 6, ["MaleHairStyles"] = 6, ["MyStuffPos"] = 2,
 		["TxtMessages"] = 7, ["DayHighlights"] = 7, ["DayGraphic"] = 7, ["BonusTextures"] = 4, ["CoinBtnsRef"] = 6, ["PowerUpIcons"] = 2, ["TxtCoins"] = 2,
 		["HairStyles"] = 6, ["Steps"] = 0, ["TriggerOn"] = 0, ["ObjectsToMoveUp"] = 0, ["_colorList"] = 0, ["_hairColorList"] = 0, ["uiCameras"] = 0,
 	};
@@ -109,13 +109,17 @@ public static partial class Scenes
 		menu.LockerObject.animation.playAutomatically = false;
 		menu.NameEntry = new[] { Prefab("NameEntry GM", typeof(HighScoreEntry)).GetComponent<HighScoreEntry>(), Prefab("NameEntry TD", typeof(HighScoreEntry)).GetComponent<HighScoreEntry>() };
 		menu.NameEntry[0].Baskets = null;
+		foreach (HighScoreEntry row in menu.NameEntry) row.HL.transform.localScale = new Vector3(1, 0, 1); // the highlight is folded away until a row is the player's
 		menu.AvatarBuilders = new[] { Add<AvatarContainer>(Obj("AvatarContainer0", root.transform)) };
 		menu.AvatarBuilders[0].Builder = Add<AvatarBuilder>(Obj("Avatar", menu.AvatarBuilders[0].transform));
 		Fill(menu.AvatarBuilders[0].Builder, MenuSizes);
 		Fill(menu.AvatarBuilders[0], MenuSizes);
 		menu.gm_Package = Add<SceneAssetLoader>(Obj("gm_Package", root.transform), l => l.PackageName = "gm_package");
 		menu.taxi_Package = Add<SceneAssetLoader>(Obj("taxi_Package", root.transform), l => l.PackageName = "taxi_package");
+		// Made before Fill: a second CompetitionManager's Init would destroy this one and subscribe neither.
+		menu.CompManager = Add<CompetitionManager>(Obj("CompetitionManager", root.transform));
 		Fill(menu, MenuSizes);
+		menu.ForceUpdateDialog.SetActive(false);
 
 		GameObject gear = Obj("GearManager", root.transform);
 		GearManager gm = Add<GearManager>(gear, g => g.ProductPanel = menu.ProductPanel);
@@ -128,8 +132,10 @@ public static partial class Scenes
 			Fill(Add<GearItemBtn>(b), MenuSizes);
 		}
 		Fill(gm, MenuSizes);
+		// The locker's category buttons in the scroller's order (GearManager.ScrollToButton): Accessories, Bottoms, Shoes, Shirts, Hair, Skin, Action.
+		string[] containers = { "Container 1", "Container 2", "Container 5", "Container 4", "Container 3", "Container 6", "Container 7" };
+		for (int i = 0; i < containers.Length; i++) { gm.LockerBtns[i].name = containers[i]; gm.LockerBtnScroller.AddItem(gm.LockerBtns[i]); }
 
-		menu.CompManager = Add<CompetitionManager>(Obj("CompetitionManager", root.transform));
 		Fill(menu.CompManager, MenuSizes);
 
 		DailyBonusManager bonus = Add<DailyBonusManager>(Obj("DailyBonusManager", root.transform));
@@ -143,6 +149,22 @@ public static partial class Scenes
 		PlayerTutorial tutorial = Add<PlayerTutorial>(Obj("PlayerTutorial", root.transform));
 		Add<AudioSource>(tutorial.gameObject);
 		Fill(tutorial, MenuSizes);
+		// The locker tutorial: each step's message, the control its arrow points at, the objects it lifts above the
+		// tutorial's shade, a click catcher it turns on, and the call a click on it makes.
+		PlayerTutorial.TutorialStep Step(string message, GameObject at, string callback, params GameObject[] moveUp)
+		{
+			GameObject catcher = Obj("Tutorial Click", tutorial.TutorialParent.transform);
+			Add<BoxCollider>(catcher);
+			catcher.SetActive(false);
+			return new PlayerTutorial.TutorialStep { Message = message, ArrowParent = at, ObjectsToMoveUp = moveUp, TriggerOn = new[] { catcher },
+				OnClickObject = callback == null ? null : gear, OnClickCallback = callback };
+		}
+		tutorial.Steps = new[]
+		{
+			Step("Welcome to your locker! Tap a shirt to see what it does.", gm.GearListPanel, "SelectFirstShirt", gm.GearListPanel, gm.LockerBtnScroller.gameObject),
+			Step("Tap Select to put it on. Gear raises your stats.", menu.ProductSelect, "BuyProduct_Select", menu.ProductPanel),
+			Step("Win Zoins in the games to buy more gear and boosts!", menu.TxtCoins2.gameObject, null),
+		};
 
 		// The taxi that drives the avatar off to the game: its animation ends by launching the game level.
 		GameObject taxi = Prefab("Taxi", typeof(SSGameLauncher));

@@ -1999,6 +1999,7 @@ void BackToLocker(){
 		}else{
 			AvatarNames = ServiceManager.GetMaleNames();
 		}
+		AvatarCurrentName = 0;
 	}
 	
 	public void AvatarOnNextName(){
@@ -2018,6 +2019,7 @@ void BackToLocker(){
 			
 		}else
 		{
+			ServiceManager.GetCurrentAvatar().Name = AvatarNames[++AvatarCurrentName].Value;
 			AvatarUpdateName();
 		}
 	}
@@ -2037,6 +2039,7 @@ void BackToLocker(){
 			AvatarName_PrevBtn.SetActive(false);
 		}else
 		{
+			ServiceManager.GetCurrentAvatar().Name = AvatarNames[--AvatarCurrentName].Value;
 			AvatarUpdateName();
 		}
 	}
