@@ -130,6 +130,7 @@ public static partial class Scenes
 			Rend(b);
 			Add<BoxCollider>(b);
 			Fill(Add<GearItemBtn>(b), MenuSizes);
+			b.SetActive(false); // the list turns on the slots it fills
 		}
 		Fill(gm, MenuSizes);
 		// The locker's category buttons in the scroller's order (GearManager.ScrollToButton): Accessories, Bottoms, Shoes, Shirts, Hair, Skin, Action.
@@ -146,6 +147,7 @@ public static partial class Scenes
 
 		PlayerMessaging messaging = Add<PlayerMessaging>(Obj("PlayerMessaging", root.transform), p => p.PanelMgr = menu.PopMgr);
 		Fill(messaging, MenuSizes);
+		foreach (GameObject hidden in new[] { messaging.PopUp, messaging.CoinScreen, messaging.Continue, gm.TryMeDialogConfirm }) hidden.SetActive(false);
 		PlayerTutorial tutorial = Add<PlayerTutorial>(Obj("PlayerTutorial", root.transform));
 		Add<AudioSource>(tutorial.gameObject);
 		Fill(tutorial, MenuSizes);

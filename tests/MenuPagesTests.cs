@@ -1,7 +1,7 @@
 using System;
 using System.Linq;
 using Newtonsoft.Json.Linq;
-using SpaceSports.Data.Entities;
+using SpaceSports.Data.Entities.Output.Account;
 using UnityEngine;
 using Xunit;
 
@@ -59,9 +59,8 @@ public class MenuPagesTests : SceneTest, IDisposable
 	// ---- Leaderboards ----
 
 	// The rows of the game's list, each "rank name score", "*" marking a highlighted one; the last is the blank filler row.
-	static string[] Rows(int game) =>
-		Menu.HighscoreList[game].transform.Cast<Transform>().Select(t => t.GetComponent<HighScoreEntry>())
-			.Select(e => (Open(e.HL) ? "*" : "") + (e.Rank.Text + " " + e.Name.Text + " " + e.Score.Text).Trim()).ToArray();
+	static HighScoreEntry[] Entries(int game) => Menu.HighscoreList[game].transform.Cast<Transform>().Select(t => t.GetComponent<HighScoreEntry>()).ToArray();
+	static string[] Rows(int game) => Entries(game).Select(e => (Open(e.HL) ? "*" : "") + (e.Rank.Text + " " + e.Name.Text + " " + e.Score.Text).Trim()).ToArray();
 
 	static bool[] PeriodButtons() => Menu.HighscoreBtns.Select(b => b.collider.enabled).ToArray();
 
@@ -84,7 +83,7 @@ public class MenuPagesTests : SceneTest, IDisposable
 		Run("frames 2");
 		Assert.Contains("[panel] PanelMgr: Panel Rewards", Screen.ToString());
 		Assert.Equal(new[] { "1 Nova Nell 5200", "" }, Rows(1));
-		Assert.Equal("31", Menu.HighscoreList[1].GetComponentsInChildren<HighScoreEntry>()[0].Baskets.Text);
+		Assert.Equal("31", Entries(1)[0].Baskets.Text);
 		Assert.Equal("Nova Nell 5200", Menu.CurChamp.Text + " " + Menu.CurChampScore.Text);
 		Assert.Equal("", Menu.HighscoreFeedback.Text);
 		Assert.Equal(new[] { false, true, true }, PeriodButtons());
@@ -119,7 +118,7 @@ public class MenuPagesTests : SceneTest, IDisposable
 		Run("click MenuManager BringInReward\nframes 2");
 		Assert.Equal(new[] { "1 Rocket Rex 1800", "2 Star Sue 700", "" }, Rows(0));
 		Assert.Empty(Rows(1));
-		Assert.Null(Menu.HighscoreList[0].GetComponentsInChildren<HighScoreEntry>()[0].Baskets);
+		Assert.Null(Entries(0)[0].Baskets);
 		Assert.True(Menu.GameModePage[0].activeSelf);
 		Assert.False(Menu.GameModePage[1].activeSelf);
 	}
@@ -216,7 +215,7 @@ public class MenuPagesTests : SceneTest, IDisposable
 	[InlineData("GM Level Select", "[panel] PanelMgr: Panel Level Select")]
 	[InlineData("Panel LoadScreen", "[panel] PanelMgr: Panel Loader")]
 	[InlineData("Panel Gear", "[swrve] Core.OpenLocker")]
-	[InlineData("Panel Coins", "[panel] PopMgr:")]
+	[InlineData("Panel Coins", "[text] 500")] // the coin screen with the balance
 	public void BringInPanelRoutesItsPanelNamesAndShowsTheMenu(string panel, string shown)
 	{
 		HomeBase();
@@ -245,8 +244,11 @@ public class MenuPagesTests : SceneTest, IDisposable
 	public void StartedPackagesAreReady()
 	{
 		Start("0");
-		Assert.False(SceneAssetLoader.IsAssetReady("no_package"));
+		string fresh = "package_" + Guid.NewGuid();
+		new GameObject("Package").AddComponent<SceneAssetLoader>().PackageName = fresh;
+		Assert.False(SceneAssetLoader.IsAssetReady(fresh));
 		Run("frames 1");
+		Assert.True(SceneAssetLoader.IsAssetReady(fresh));
 		Assert.True(SceneAssetLoader.IsAssetReady(Menu.gm_Package.PackageName));
 		Assert.True(SceneAssetLoader.IsAssetReady(Menu.taxi_Package.PackageName));
 	}

@@ -58,6 +58,6 @@ public class AvatarBuilder : MonoBehaviour
 		SSItem item = itemID > 0 ? ServiceManager.GetItem(itemID.ToString()) : null;
 		part.SetActive(item != null);
 		if (item != null)
-			part.renderer.material.mainTexture = GetIcon(item.AssetTextureIdentifier);
+			part.renderer.material.mainTexture = GetIcon(item.AssetTextureIdentifier ?? item.ItemIcon);
 	}
 }

@@ -1455,9 +1455,14 @@ public class GearManager : MonoBehaviour
 		{
 			// When a non-suit item replaces a suit, all four attributes are zeroed and rebuilt
 			// from the Prev_ items. This is why Prev_ is written only for non-suit items.
+			// The per-type keys are cleared first, so each re-applied item adds its stats once.
 			if (PlayerPrefs.GetInt("_Suit", 0) > 0)
 			{
 				PlayerPrefs.SetInt("_Suit", 0);
+				PlayerPrefs.SetInt("_Bottoms", 0);
+				PlayerPrefs.SetInt("_Shirts", 0);
+				PlayerPrefs.SetInt("_Accessories", 0);
+				PlayerPrefs.SetInt("_Shoes", 0);
 				ava.AttributeMatrix.Power = 0;
 				ava.AttributeMatrix.Speed = 0;
 				ava.AttributeMatrix.Endurance = 0;

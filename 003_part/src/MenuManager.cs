@@ -1930,7 +1930,7 @@ void BackToLocker(){
 		
 		if(PlayerPrefs.HasKey(item.ItemID + "_OWN") || item.CoinCost <= 0 ){
 			Debug.Log("Item owned, is suit " + isSuit);
-			if(PlayerPrefs.GetInt("_" + item.ItemType, 0) == item.ItemID || (item.Suit != string.Empty && PlayerPrefs.GetInt(a.ID + "_Suit", 0) == item.ItemID))
+			if(PlayerPrefs.GetInt("_" + item.ItemType, 0) == item.ItemID || (item.Suit != string.Empty && PlayerPrefs.GetInt("_Suit", 0) == item.ItemID))
 			{
 				ProductRemove.transform.localScale = new Vector3(0.9f, 0.9f, 0.9f);
 				ProductBuy.transform.localScale = new Vector3(0,0,0);

@@ -64,10 +64,11 @@ namespace UnityEngine
 		{
 			AnimationState s = this[name];
 			if (s == null) { Debug.LogError("The animation state " + name + " could not be played because it couldn't be found!"); return false; }
+			// As in Unity, a state already playing goes on from where it is; the others stop.
+			if (!s.enabled) s.time = 0;
 			foreach (AnimationState o in states) o.enabled = false;
 			states.RemoveAll(o => o.queuedCopy);
 			queue.Clear();
-			s.time = 0;
 			s.enabled = true;
 			return true;
 		}

@@ -90,6 +90,7 @@ namespace UnityEngine
 		public bool isTrigger;
 		internal virtual Vector3 Extents => Vector3.Scale(transform.lossyScale, Vector3.one) * 0.5f;
 		internal virtual Vector3 Center => transform.position;
+		public Bounds bounds => new Bounds(Center, Extents * 2);
 	}
 
 	public class BoxCollider : Collider

@@ -178,6 +178,15 @@ namespace UnityEngine
 		public override string ToString() => $"(x:{x:0.000}, y:{y:0.000}, width:{width:0.000}, height:{height:0.000})";
 	}
 
+	// An axis-aligned box in world space.
+	public struct Bounds
+	{
+		Vector3 center, extents;
+		public Bounds(Vector3 center, Vector3 size) { this.center = center; extents = size * 0.5f; }
+		public bool Contains(Vector3 point) =>
+			Math.Abs(point.x - center.x) <= extents.x && Math.Abs(point.y - center.y) <= extents.y && Math.Abs(point.z - center.z) <= extents.z;
+	}
+
 	public struct Mathf
 	{
 		public const float Deg2Rad = (float)(Math.PI / 180), Rad2Deg = (float)(180 / Math.PI);

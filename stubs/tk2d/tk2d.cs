@@ -1,6 +1,7 @@
 // Stand-in for the 2D Toolkit (tk2d) sprite animator: tk2dAnimatedSprite plays clips of frames from its clip
-// library (set by the scene) at each clip's frame rate in scaled time, calls animationEventDelegate on
-// entering a frame that carries an event (eventInt not 0) and animationCompleteDelegate when a one-shot clip ends.
+// library (set by the scene; clip clipId from the start when playAutomatically) at each clip's frame rate in
+// scaled time, calls animationEventDelegate on entering a frame that carries an event (eventInt not 0) and
+// animationCompleteDelegate when a one-shot clip ends.
 using System;
 using UnityEngine;
 
@@ -22,8 +23,11 @@ public class tk2dAnimatedSprite : MonoBehaviour
 	public tk2dSpriteAnimationClip[] library = new tk2dSpriteAnimationClip[0];
 	public Action<tk2dAnimatedSprite, tk2dSpriteAnimationClip, tk2dSpriteAnimationFrame, int> animationEventDelegate;
 	public Action<tk2dAnimatedSprite, int> animationCompleteDelegate;
+	// The clip playing, or (set by the scene with playAutomatically) the one to play from the start.
+	public int clipId;
+	public bool playAutomatically;
 	tk2dSpriteAnimationClip clip;
-	int clipId, nextFrame, plays;
+	int nextFrame, plays;
 	float time;
 
 	public void Play(string name) => Play(name, 0);
@@ -42,6 +46,8 @@ public class tk2dAnimatedSprite : MonoBehaviour
 		nextFrame = (int)(time * clip.fps);
 		plays++;
 	}
+
+	void Start() { if (playAutomatically) Play(clipId, 0); }
 
 	void Update()
 	{

@@ -1,0 +1,162 @@
+using System;
+using UnityEngine;
+using Xunit;
+
+/// <summary>The runner level: the runner at 10 units a second (6 frames a unit) meeting its track.</summary>
+public class RunnerTests : SceneTest
+{
+	static readonly string[] Tutorials = { "TdTutorialDuck", "TdTutorialJump", "TdTutorialDodgeRight", "TdTutorialDodgeLeft", "TdTutorialDodgeBlocker", "TdTutorialDunk", "TdTutorialTap" };
+
+	static Transform Runner => Engine.Find("Runner").transform;
+	static string Text(string obj) => Get<SpriteText>(obj).Text;
+	static bool In(string state) => Get<Animator>("Avatar").GetCurrentAnimatorStateInfo(0).nameHash == Animator.StringToHash("Base Layer." + state);
+	static float Speed => TdRunner.GetReturnBallTarget(1).z - TdRunner.GetReturnBallTarget(0).z;
+	// Seconds on the clock beyond what the run's time alone leaves (the clock runs from t = 1 s).
+	static float ClockGain => int.Parse(Text("Timer").Split(':')[0]) * 60 + int.Parse(Text("Timer").Split(':')[1]) - (61 - Time.time);
+
+	// The level once the run has started, tutorials already seen unless asked for, the runner `before` units short of obj.
+	void RunTo(string obj, float before, bool tutorials = false)
+	{
+		Start("TrunkerDunker");
+		if (!tutorials) foreach (string k in Tutorials) PlayerPrefs.SetInt(k, 1);
+		Run("frames 61");
+		Runner.position = new Vector3(0, 0, Engine.Find(obj).transform.position.z - before);
+	}
+
+	[Fact]
+	public void LowBarHitsARunnerWhoDoesNotDuckOnceAndScoresOneWhoDoes()
+	{
+		RunTo("Low Bar", 2);
+		Run("frames 12");
+		Assert.Equal(0.5f, Get<BoxCollider>("Low Bar/Strike").size.z);
+		Run("frames 180");
+		Assert.Equal(90, TdRunner.Health);
+		Assert.Equal("90", Text("PowerBandHealth"));
+		Assert.False(Engine.Find("HealthBar9").renderer.enabled);
+		Run("frames 60");
+		Assert.Equal(90, TdRunner.Health);
+		Assert.Equal("0", Text("CurrentScore"));
+
+		RunTo("Low Bar", 2);
+		Run("frames 114\nswipe down\nframes 60");
+		Assert.Equal(100, TdRunner.Health);
+		Assert.Equal("100", Text("CurrentScore"));
+		Assert.Equal("Nice Duck!", Text("BonusText"));
+	}
+
+	[Fact]
+	public void FirstDuckTutorialHoldsTheRunnerAndItsClockUntilASwipeDown()
+	{
+		RunTo("Low Bar", 2, tutorials: true);
+		Run("frames 108");
+		Assert.True(Engine.Find("Panel Tutorial Swipe Down").activeSelf);
+		float z = Runner.position.z;
+		string clock = Text("Timer");
+		Run("swipe left\nframes 60");
+		Assert.Equal((z, clock, TdRunner.TrackPosition.Center), (Runner.position.z, Text("Timer"), TdRunner.TrackPosGoTo));
+		Run("swipe down\nframes 1");
+		Assert.False(Engine.Find("Panel Tutorial Swipe Down").activeSelf);
+		Assert.Equal(TdRunner.State.Duck, TdRunner.CurrentState);
+		Run("frames 60");
+		Assert.True(Runner.position.z > z + 5);
+		Assert.Equal(1, PlayerPrefs.GetInt("TdTutorialDuck"));
+	}
+
+	[Fact]
+	public void BlockersAnimateWithACrowdAndADodgeMadeInTimeSkipsTheirTutorial()
+	{
+		RunTo("Blocker", 2, tutorials: true);
+		Run("swipe left\nframes 10");
+		Assert.Matches(@"\[sound\] ToccerHall[12]", Screen.ToString());
+		Assert.Equal(5, Get<TD_Blocker_Anim_Controller>("Blocker Guard0").stateToRequest);
+		Run("frames 110");
+		Assert.DoesNotContain("Panel Tutorial", Screen.ToString());
+		Assert.Equal((100, "150", "Blocker Dodged!"), (TdRunner.Health, Text("CurrentScore"), Text("BonusText")));
+	}
+
+	[Fact]
+	public void FloorTilesDropAtTheReadyZoneAndAJumpCrossesThePit()
+	{
+		RunTo("Falling Floor", 2);
+		Run("frames 30");
+		Assert.True(Engine.Find("Tile1").transform.localPosition.y < -1);
+		Run("frames 84\nswipe up\nframes 60");
+		Assert.Equal((100, "100"), (TdRunner.Health, Text("CurrentScore")));
+		Get<TdFloorObstacle>("Falling Floor").ResetGame();
+		Assert.Equal(new Vector3(0, 0, 20), Engine.Find("Tile1").transform.localPosition);
+	}
+
+	[Fact]
+	public void LasersAnimateThenBeamAndHitAndSlowAnUndodgedRunnerOnce()
+	{
+		RunTo("Laser Gate", 2);
+		Run("frames 12");
+		Assert.True(Engine.Find("Laser0").animation.IsPlaying("LaserOn"));
+		Material rim = Engine.Find("Laser0/Rim").renderer.material;
+		Assert.Equal(1 / 3f, rim.GetTextureOffset("_MainTex").x);
+		Run("frames 60");
+		Assert.NotNull(Engine.Find("Laser Beam(Clone)"));
+		Assert.Equal(2 / 3f, rim.GetTextureOffset("_MainTex").x);
+		Run("frames 20");
+		Assert.Equal(85, TdRunner.Health);
+		Assert.InRange(Speed, 7.5f, 7.6f);
+		Run("frames 60");
+		Assert.Equal((85, "0"), (TdRunner.Health, Text("CurrentScore")));
+		Assert.True(Speed > 8.5f);
+	}
+
+	[Fact]
+	public void ADodgedLaserGateScoresAndResetsFiveSecondsLater()
+	{
+		RunTo("Laser Gate", 2);
+		Run("swipe right\nframes 150");
+		Assert.Equal((100, "150"), (TdRunner.Health, Text("CurrentScore")));
+		Run("frames 290");
+		Assert.NotNull(Engine.Find("Laser Beam(Clone)"));
+		Run("frames 10");
+		Assert.Null(Engine.Find("Laser Beam(Clone)"));
+		Assert.Equal(0, Engine.Find("Laser0/Rim").renderer.material.GetTextureOffset("_MainTex").x);
+	}
+
+	[Fact]
+	public void ABoostedRunnerGoesFasterAndThroughObstaclesUnharmedBehindItsShield()
+	{
+		RunTo("Speed Boost", 2);
+		Run("frames 18");
+		Assert.True(TdRunner.HasSpeedBoost());
+		Assert.Contains("[sound] excited after", Screen.ToString());
+		Assert.Equal(15, Speed, 1);
+		Runner.position = new Vector3(0, 0, 200);
+		Run("frames 60");
+		Assert.Equal(100, TdRunner.Health);
+		Assert.Contains("[effect] Sphere Hit", Screen.ToString());
+	}
+
+	[Fact]
+	public void ATapPassesToTheReadyFriendWhoOpensTheGateAndReturnsTheBall()
+	{
+		RunTo("Pass Gate", 2);
+		Run("frames 12\nkey space\nframes 1\nrelease space");
+		Assert.True(Engine.Find("Friend").animation.IsPlaying("Wave"));
+		Assert.Equal("Avatar", Engine.Find("Ball").transform.parent.name);
+		Run("frames 60\nkey space\nframes 1\nrelease space");
+		Assert.True(Get<TdPassObstacle>("Pass Gate").Opened);
+		Assert.Null(Engine.Find("Ball").transform.parent);
+		Run("frames 40");
+		Assert.Equal("Hands", Engine.Find("Ball").transform.parent.name);
+		Assert.Same(Runner, Get<SmoothLookAt>("Robot Head").target);
+		Run("frames 40");
+		Assert.Equal("Avatar", Engine.Find("Ball").transform.parent.name);
+		Assert.Equal((100, "200", "Great Pass!"), (TdRunner.Health, Text("CurrentScore"), Text("BonusText")));
+	}
+
+	[Fact]
+	public void WithoutAPassTheGateHitsAndSlowsTheRunner()
+	{
+		RunTo("Pass Gate", 2);
+		Run("frames 120");
+		Assert.Equal(90, TdRunner.Health);
+		Assert.InRange(Speed, 7.5f, 7.6f);
+		Assert.False(Get<TdFriend>("Friend").ColliderObject.enabled);
+	}
+}
