@@ -114,8 +114,10 @@ public class MenuCompetitionTests : SceneTest
 		Run("click CompetitionManager CheckReminder\nframes 1");
 	}
 
-	void StartMenu(Action serverSetup = null)
+	// The home base checks once a process; fresh, this start is the first of the process.
+	void StartMenu(Action serverSetup = null, bool fresh = false)
 	{
+		typeof(CompetitionManager).GetField("InitRun", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, !fresh);
 		Start("0");
 		serverSetup?.Invoke();
 		Run("pref IsNewUser 1\nframes 30");
@@ -124,16 +126,15 @@ public class MenuCompetitionTests : SceneTest
 	[Fact]
 	public void ShowsTheCompetitionCountsDownRemindsAndOpensTheTerms()
 	{
-		StartMenu();
+		StartMenu(fresh: true);
+		Assert.Equal("Comp First", Pop.CurrentPanel.name);
+		Assert.Equal(1, PlayerPrefs.GetInt("Level14CupFIRSTTIME"));
 		Assert.Equal("Best score on level 14 wins the cup!", Comp.Description.Text);
 		Assert.Equal(14, CompetitionManager.CompetitionID);
 		Assert.StartsWith("4 23 59 ", Countdown);
 		int sec = int.Parse(Countdown.Split(' ')[3]);
 		Run("frames 60");
 		Assert.Equal("4 23 59 " + (sec - 1), Countdown);
-		Check();
-		Assert.Equal("Comp First", Pop.CurrentPanel.name);
-		Assert.Equal(1, PlayerPrefs.GetInt("Level14CupFIRSTTIME"));
 		Run("click CompetitionManager OpenTC");
 		Assert.EndsWith("[url] http://www.game-portal.example/Home/Prizes\n", Screen.ToString().Replace("\r", ""));
 	}

@@ -1427,6 +1427,7 @@ void AnimateHomeButton(){
 		DisableAllButIndex(0);
 		UpdateHomeBaseAvatarScreen();
 		PanelMgr.BringIn("Panel Home Base");
+		CompManager.CheckReminder();
 
 		CloseMenuPanel();
 	}
