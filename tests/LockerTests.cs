@@ -6,7 +6,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>The locker, the shop and the popups of the menu scene, against the server stand-in's catalog.</summary>
-public class LockerTests : SceneTest
+public class LockerTests : SceneTest, System.IDisposable
 {
 	static GearManager Gear => GearManager._Instance;
 	static MenuManager Menu => MenuManager.GetInstace();
@@ -15,6 +15,13 @@ public class LockerTests : SceneTest
 	static Avatar Ava => ServiceManager.GetCurrentAvatar();
 	static JObject Server => (JObject)GameServer.Data["Accounts"][0]["Avatars"][0];
 	static int Coins => ServiceManager.GetCoins();
+
+	// Statics the game keeps across scenes, set back for the next test.
+	public void Dispose()
+	{
+		MenuManager.GoBackToLocker = false;
+		DeploymentVariationHelper.Instance.deployThisType = DeploymentTypes.TrunkerDunker;
+	}
 
 	void Locker(bool tutorialDone = true)
 	{
@@ -368,23 +375,19 @@ public class LockerTests : SceneTest
 	public void IceballPacksChargeTheirCostsOutsideTheRunnerDeployment()
 	{
 		DeploymentVariationHelper.Instance.deployThisType = DeploymentTypes.Core;
-		try
-		{
-			Locker();
-			Gear.ShowActionCatalog();
-			Assert.Equal("801$ 802$ | 805$", Rows());
-			GearManager.OnSelectSpecial("Iceball");
-			Assert.Equal("10 80", Gear.SpecialItemSingleText.Text + " " + Gear.SpecialItemGroupCostText.Text);
-			Run("click GearManager BuySpecial_1");
-			Assert.Equal("1 490", PlayerPrefs.GetInt("Item_Iceball") + " " + Coins);
-			Run("click GearManager BuySpecial_10");
-			Assert.Equal("11 410 11", PlayerPrefs.GetInt("Item_Iceball") + " " + Coins + " " + Menu.SpecialBallCount.Text);
-			ServiceManager.UpdateCoins(-400);
-			Run("click GearManager BuySpecial_10");
-			Assert.Equal("11 10", PlayerPrefs.GetInt("Item_Iceball") + " " + Coins);
-			Assert.True(MenuManager.GoBackToLocker);
-		}
-		finally { DeploymentVariationHelper.Instance.deployThisType = DeploymentTypes.TrunkerDunker; }
+		Locker();
+		Gear.ShowActionCatalog();
+		Assert.Equal("801$ 802$ | 805$", Rows());
+		GearManager.OnSelectSpecial("Iceball");
+		Assert.Equal("10 80", Gear.SpecialItemSingleText.Text + " " + Gear.SpecialItemGroupCostText.Text);
+		Run("click GearManager BuySpecial_1");
+		Assert.Equal("1 490", PlayerPrefs.GetInt("Item_Iceball") + " " + Coins);
+		Run("click GearManager BuySpecial_10");
+		Assert.Equal("11 410 11", PlayerPrefs.GetInt("Item_Iceball") + " " + Coins + " " + Menu.SpecialBallCount.Text);
+		ServiceManager.UpdateCoins(-400);
+		Run("click GearManager BuySpecial_10");
+		Assert.Equal("11 10", PlayerPrefs.GetInt("Item_Iceball") + " " + Coins);
+		Assert.True(MenuManager.GoBackToLocker);
 	}
 
 	[Fact]
