@@ -206,7 +206,7 @@ public static partial class Scenes
 			Add<AudioSource>(o.gameObject);
 		});
 
-		Powerup("Zoin", TdPowerup.PowerType.ExtraCoin, 0, 330);
+		Powerup("Zoin Coin", TdPowerup.PowerType.ExtraCoin, 0, 330);
 
 		// The ramptilian in the right lane: a runner there is thrown up to the hoop; any other gets its mouth.
 		TdRamp ramp = Obstacle<TdRamp>("Ramp", 350, 15, TdRunner.State.Controlled, 500, 0, "Ramp Dunk!", o =>

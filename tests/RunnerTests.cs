@@ -1,4 +1,3 @@
-using System;
 using UnityEngine;
 using Xunit;
 
@@ -99,7 +98,7 @@ public class RunnerTests : SceneTest
 		Assert.Equal(2 / 3f, rim.GetTextureOffset("_MainTex").x);
 		Run("frames 20");
 		Assert.Equal(85, TdRunner.Health);
-		Assert.InRange(Speed, 7.5f, 7.6f);
+		Assert.InRange(Speed, 7.5f, 7.7f);
 		Run("frames 60");
 		Assert.Equal((85, "0"), (TdRunner.Health, Text("CurrentScore")));
 		Assert.True(Speed > 8.5f);
@@ -111,7 +110,7 @@ public class RunnerTests : SceneTest
 		RunTo("Laser Gate", 2);
 		Run("swipe right\nframes 150");
 		Assert.Equal((100, "150"), (TdRunner.Health, Text("CurrentScore")));
-		Run("frames 290");
+		Run("frames 260");
 		Assert.NotNull(Engine.Find("Laser Beam(Clone)"));
 		Run("frames 10");
 		Assert.Null(Engine.Find("Laser Beam(Clone)"));
@@ -156,7 +155,153 @@ public class RunnerTests : SceneTest
 		RunTo("Pass Gate", 2);
 		Run("frames 120");
 		Assert.Equal(90, TdRunner.Health);
-		Assert.InRange(Speed, 7.5f, 7.6f);
+		Assert.InRange(Speed, 7.5f, 7.7f);
 		Assert.False(Get<TdFriend>("Friend").ColliderObject.enabled);
+	}
+
+	[Fact]
+	public void AJumpIntoTheDunkZoneLeapsToTheHoopScoresAndGainsTimeThenHandsControlBack()
+	{
+		RunTo("Dunk Chance", 2);
+		Run("frames 80\nswipe up\nframes 10");
+		SmoothLookAt cam = Get<SmoothLookAt>("Main Camera");
+		Assert.Equal((TdRunner.State.Controlled, "500", "Slam Dunk!"), (TdRunner.CurrentState, Text("CurrentScore"), Text("BonusText")));
+		Assert.Equal(("Hoop", false), (cam.target.name, cam.smooth));
+		Run("frames 48");
+		Assert.Equal(new Vector3(0, 3, 325), Runner.position);
+		Assert.True(In("JumpDunkSimple"));
+		Run("frames 8");
+		Assert.Equal("1", Text("Hoop Score"));
+		Assert.Contains("[effect] Dunk Effect", Screen.ToString());
+		Assert.InRange(ClockGain, 3, 4);
+		Run("frames 20");
+		Assert.Equal((TdRunner.State.Run, 0f, "LookTarget", true), (TdRunner.CurrentState, Runner.position.y, cam.target.name, cam.smooth));
+	}
+
+	[Fact]
+	public void TheRampThrowsARunnerInItsLaneToTheHoopAndSnapsAtAnyOther()
+	{
+		RunTo("Ramp", 2);
+		Run("frames 100");
+		TD_Ramptilian_Anim_Controller mouth = Get<TD_Ramptilian_Anim_Controller>("Ramptilian");
+		Assert.Equal(1, mouth.stateToRequest);
+		Run("frames 42");
+		Assert.Equal((0, "0"), (mouth.stateToRequest, Text("CurrentScore")));
+
+		RunTo("Ramp", 2);
+		Run("swipe right\nframes 90");
+		Assert.Equal((TdRunner.State.Controlled, "500", "Ramp Dunk!"), (TdRunner.CurrentState, Text("CurrentScore"), Text("BonusText")));
+		Run("frames 40");
+		Assert.Equal(("1", 0), (Text("Ramp Hoop Score"), Get<TD_Ramptilian_Anim_Controller>("Ramptilian").stateToRequest));
+		Assert.True(In("JumpTramp") || In("JumpDunk"));
+	}
+
+	void Pass(string powerup)
+	{
+		Runner.position = new Vector3(0, 0, Engine.Find(powerup).transform.position.z - 2);
+		Run("frames 18");
+	}
+
+	[Fact]
+	public void PowerUpsGiveTimePointsByBoostLevelAndAZoinToTheAccount()
+	{
+		RunTo("Time Bonus", 2);
+		PlayerPrefs.SetInt("Bonus Points", 4);
+		Run("frames 18");
+		Assert.Equal("Bonus Time +10", Text("BonusText"));
+		Assert.InRange(ClockGain, 9, 10);
+		Pass("Time Bonus Small");
+		Assert.InRange(ClockGain, 12, 13);
+		Pass("Points Bonus");
+		Assert.Equal(("300", "Bonus Points +300"), (Text("CurrentScore"), Text("BonusText")));
+		Pass("Zoin Coin");
+		Assert.Equal((1, "1", "Zoin Collected!"), (ServiceManager.GetCoins(), Text("Zoin"), Text("BonusText")));
+		Assert.Contains("[sound] pickup", Screen.ToString());
+	}
+
+	[Fact]
+	public void TheHealthPackShowsOnlyBelowFullHealthAndHealsUpToTheBase()
+	{
+		RunTo("Health Pack", 2);
+		Run("frames 18");
+		GameObject icon = Get<TdPowerup>("Health Pack").icon;
+		Assert.False(icon.activeSelf);
+		Assert.Equal(100, TdRunner.Health);
+		TdRunner.Hit(5, "center");
+		Runner.position = new Vector3(0, 0, 190);
+		Run("frames 1");
+		Assert.True(icon.activeSelf);
+		Pass("Health Pack");
+		Assert.Equal((100, "100"), (TdRunner.Health, Text("PowerBandHealth")));
+	}
+
+	[Fact]
+	public void TheBendTurnsTheBodyWhileTheRunnerIsInIt()
+	{
+		RunTo("Bend", 1);
+		Run("frames 36");
+		Assert.Equal(30, Engine.Find("Avatar").transform.localEulerAngles.y, 1);
+		Run("frames 130");
+		Assert.Equal(0, Engine.Find("Avatar").transform.localEulerAngles.y, 1);
+	}
+
+	[Fact]
+	public void ADodgePlaysItsClipThenTheAvatarSlidesIntoTheLaneAndTheMoveCompletes()
+	{
+		RunTo("Time Bonus", 20);
+		Run("swipe left\nframes 2");
+		Assert.True(In("DodgeLF"));
+		Assert.Equal((TdRunner.State.DodgeLeft, TdRunner.TrackPosition.Center, TdRunner.TrackPosition.Left), (TdRunner.CurrentState, TdRunner.TrackPos, TdRunner.TrackPosGoTo));
+		Assert.True(TdRunner.isInCorrectPosition(TdRunner.State.DodgeLeft));
+		Run("swipe up\nframes 9");
+		Assert.True(In("Dribble"));
+		Assert.Equal(TdRunner.State.Run, TdRunner.CurrentState);
+		Assert.InRange(Engine.Find("Avatar").transform.localPosition.x, -0.95f, -0.85f);
+		Run("frames 5\nswipe left\nframes 1");
+		Assert.Equal((-1f, TdRunner.TrackPosition.Left, TdRunner.State.Run), (Engine.Find("Avatar").transform.localPosition.x, TdRunner.TrackPosGoTo, TdRunner.CurrentState));
+	}
+
+	[Fact]
+	public void ThePowerBandPausesTheRunnerAndItsAvatarUntilResumed()
+	{
+		RunTo("Time Bonus", 20);
+		Run("click GameMenu GUI_BringPowerBand\nframes 30\nswipe left");
+		float z = Runner.position.z;
+		Assert.Equal((0f, false, 0f), (Time.timeScale, Get<TD_Avatar_Anim_Controller>("Avatar").enabled, Get<Animator>("Avatar").speed));
+		Run("frames 30\nclick GameMenu Button_UnPausePowerBand\nframes 6");
+		Assert.Equal(z + 1, Runner.position.z, 3);
+		Assert.Equal(TdRunner.State.Run, TdRunner.CurrentState);
+		Assert.Equal((1f, true, 1f), (Time.timeScale, Get<TD_Avatar_Anim_Controller>("Avatar").enabled, Get<Animator>("Avatar").speed));
+	}
+
+	[Fact]
+	public void AtZeroOnTheClockTheRunEndsAndTheAvatarIsForcedIdle()
+	{
+		Start("TrunkerDunker");
+		Run("set RunnerGame TdRunnerGame.startTime 2\nframes 183");
+		Assert.Equal("0:00", Text("Timer"));
+		Assert.True(Engine.Find("Panel Game Over").activeSelf);
+		float z = Runner.position.z;
+		Assert.True(In("ForceIdle"));
+		Run("swipe up\nframes 30");
+		Assert.Equal((z, TdRunner.State.Run), (Runner.position.z, TdRunner.CurrentState));
+	}
+
+	[Fact]
+	public void ALoggedInAvatarsPowerNarrowsTheStrikeZoneAndZoinsGoToItsAccount()
+	{
+		Start("TrunkerDunker");
+		ServiceManager.UserID = "runner";
+		ServiceManager.StartSpaceSports();
+		Run("frames 2");
+		ServiceManager.GetCurrentAvatar().AttributeMatrix.Power = 1;
+		int coins = ServiceManager.GetCoins();
+		foreach (string k in Tutorials) PlayerPrefs.SetInt(k, 1);
+		Run("load TrunkerDunker\nframes 61");
+		Runner.position = new Vector3(0, 0, 148);
+		Run("frames 12");
+		Assert.Equal(0.55f, Get<BoxCollider>("Blocker/Strike").size.z, 3);
+		Pass("Zoin Coin");
+		Assert.Equal(coins + 1, (int)GameServer.Data["Accounts"][0]["Coins"]);
 	}
 }

@@ -134,7 +134,7 @@ public class TdRunner : MonoBehaviour
 		if( _angle != _angleTo )
 		{
 			_turnEllapsed += Time.deltaTime;
-			_angle = Mathf.Lerp( _angleFrom, _angleTo, _turnTime <= 0 ? 1 : _turnEllapsed / _turnTime );
+			_angle = _turnEllapsed >= _turnTime ? _angleTo : Mathf.Lerp( _angleFrom, _angleTo, _turnEllapsed / _turnTime );
 			avatar.transform.localRotation = Quaternion.Euler( 0, _angle, 0 );
 		}
 	}
@@ -150,7 +150,7 @@ public class TdRunner : MonoBehaviour
 	/// </summary>
 	internal static bool Move( State move )
 	{
-		if( !Instance._running || Instance._paused || CurrentState != State.Run ) return false;
+		if( !Instance._running || CurrentState != State.Run ) return false;
 		string anim;
 		if( move == State.DodgeLeft || move == State.DodgeRight )
 		{

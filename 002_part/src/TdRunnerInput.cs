@@ -32,8 +32,6 @@ public class TdRunnerInput : MonoBehaviour
 	
 	void Swipe( Vector2 start, FingerGestures.SwipeDirection direction, float velocity )
 	{
-		// A scene dropped without disabling its input leaves this handler behind; it does nothing then.
-		if( !this ) return;
 		switch( direction )
 		{
 		case FingerGestures.SwipeDirection.Left: Act( TdRunner.State.DodgeLeft ); break;
