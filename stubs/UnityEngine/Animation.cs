@@ -156,7 +156,6 @@ namespace UnityEngine
 	public struct AnimatorStateInfo
 	{
 		public int nameHash { get; internal set; }
-		public float normalizedTime { get; internal set; }
 	}
 
 	public class Animator : Behaviour
@@ -185,7 +184,7 @@ namespace UnityEngine
 		public bool GetBool(string name) => parameters.TryGetValue(name, out object v) && v is bool b && b;
 
 		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => current == null ? default
-			: new AnimatorStateInfo { nameHash = StringToHash("Base Layer." + current.name), normalizedTime = time / Math.Max(current.length, 1e-4f) };
+			: new AnimatorStateInfo { nameHash = StringToHash("Base Layer." + current.name) };
 
 		internal override void Advance()
 		{

@@ -19,7 +19,7 @@ namespace UnityEngine
 		internal static void Advance() { frameCount++; time += deltaTime; realtimeSinceStartup += Engine.FrameTime; }
 	}
 
-	public enum KeyCode { None, Escape, Return, Space, UpArrow, DownArrow, LeftArrow, RightArrow }
+	public enum KeyCode { None, Escape }
 
 	public sealed class Input
 	{
@@ -29,7 +29,7 @@ namespace UnityEngine
 		public static bool GetKeyDown(string name) => down.Contains(name);
 		public static bool GetKeyUp(string name) => up.Contains(name);
 		public static bool GetKeyDown(KeyCode key) => GetKeyDown(Name(key));
-		static string Name(KeyCode key) => key.ToString().Replace("Arrow", "").ToLower();
+		static string Name(KeyCode key) => key.ToString().ToLower();
 
 		/// <summary>The host holds a key down; GetKeyDown is true on the next frame.</summary>
 		public static void Press(string name) { if (held.Add(name)) down.Add(name); }
