@@ -10,17 +10,10 @@ public static partial class Scenes
 	static readonly string[] GoalHudTexts = { "Score", "HighScore", "Rank", "Goals", "MolesHit", "PowerBandHealth", "CurrentScore",
 		"BestDistance", "Zoin", "Timer", "PB_Level", "PB_Score", "PB_BestScore", "PB_Zoin", "PowerUpText", "SpeedCountText", "IceballCountText" };
 
-	static GameObject GoalPrefab(string name) => Engine.Prefab(GoalSprite(name, null));
-
-	static GameObject GoalSprite(string name, Transform parent)
-	{
-		GameObject g = Obj(name, parent);
-		Rend(g);
-		return g;
-	}
+	static GameObject GoalPrefab(string name) => Engine.Prefab(Shown(name, null));
 
 	static GameObject[] GoalSprites(string name, Transform parent, int count) =>
-		Enumerable.Range(0, count).Select(i => GoalSprite(name + i, parent)).ToArray();
+		Enumerable.Range(0, count).Select(i => Shown(name + i, parent)).ToArray();
 
 	/// <summary>The in-game HUD: its panels, texts, bars, power-up purchase, pause panel and loaders; and the coin dialog.</summary>
 	static void GoalHud()
@@ -44,7 +37,7 @@ public static partial class Scenes
 		foreach (GameObject f in faders) f.renderer.sharedMaterial.color = new Color(0, 0, 0, 0);
 		m.Tut1_BGFader = faders[0]; m.Tut1a_BGFader = faders[1]; m.Tut2_BGFader = faders[2]; m.Tut3_BGFader = faders[3];
 		Transform purchase = m.UIManager.transform.Find("PowerUpPurchase");
-		m.PowerUpIcons = new[] { GoalSprite("SpeedIcon", purchase), GoalSprite("IceballIcon", purchase) };
+		m.PowerUpIcons = new[] { Shown("SpeedIcon", purchase), Shown("IceballIcon", purchase) };
 		m.PowerUpBtn = Add<UIListItem>(Obj("PowerUpBtn", purchase));
 		m.Loader = GoalPrefab("Loader");
 		m.Loader2 = GoalPrefab("Loader2");

@@ -17,21 +17,8 @@ public static partial class Scenes
 
 	// Placeholder animator controller: each state with its RequestedState value, length in s, loop, and the curve it drives.
 	static RuntimeAnimatorController RunnerController(params (string name, int requested, float length, bool loop, string curve)[] states) =>
-		new RuntimeAnimatorController
-		{
-			states = states.Select(s => new RuntimeAnimatorController.State
-			{
-				name = s.name, requested = s.requested, length = s.length, loop = s.loop,
-				curves = RunnerCurves.ToDictionary(c => c, c => c == s.curve ? (Func<float, float>)(t => t) : t => 0)
-			}).ToList()
-		};
-
-	static GameObject Shown(string name, Transform parent, Vector3 position)
-	{
-		GameObject g = Obj(name, parent, position);
-		Rend(g);
-		return g;
-	}
+		Controller(states.Select(s => (s.name, s.requested, s.length, s.loop,
+			RunnerCurves.Select(c => (c, c == s.curve ? (Func<float, float>)(t => t) : t => 0)).ToArray())).ToArray());
 
 	// A trigger volume across the three lanes, depth units long, centred z units into its obstacle.
 	static TriggerProxy Zone(string name, Transform parent, float z, float depth)

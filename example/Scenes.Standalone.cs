@@ -7,25 +7,6 @@ using UnityEngine;
 
 public static partial class Scenes
 {
-	// Prefabs are assets, not live objects: they wait under an inactive holder, so only their copies run.
-	static GameObject StandalonePrefab(string name)
-	{
-		GameObject holder = Engine.Find("Prefabs") ?? Obj("Prefabs");
-		holder.SetActive(false);
-		return Obj(name, holder.transform);
-	}
-
-	// A placeholder animator controller: (name, RequestedState value, length in s, loops, float curves).
-	static RuntimeAnimatorController StandaloneController(params (string name, int requested, float length, bool loop, (string, Func<float, float>)[] curves)[] states) =>
-		new RuntimeAnimatorController
-		{
-			states = states.Select(s => new RuntimeAnimatorController.State
-			{
-				name = s.name, requested = s.requested, length = s.length, loop = s.loop,
-				curves = (s.curves ?? new (string, Func<float, float>)[0]).ToDictionary(c => c.Item1, c => c.Item2)
-			}).ToList()
-		};
-
 	/// <summary>The game camera with the screen tools and the imported camera it matches; a sprite-sheet quad.
 	/// Built on the screen and platform the host has (a 1024x768 player unless the host sets another).</summary>
 	[Scene("ScreenTools")]
@@ -100,7 +81,7 @@ public static partial class Scenes
 	[Scene("LockOn")]
 	static void LockOnScene()
 	{
-		GameObject ball = StandalonePrefab("SoccerBall");
+		GameObject ball = Engine.Prefab(Obj("SoccerBall"));
 		Rend(ball);
 		Add<Rigidbody>(ball);
 		GameObject player = Obj("Player", null, new Vector3(4, 0, -10));
@@ -114,7 +95,7 @@ public static partial class Scenes
 		string[] names = { "Idle", "Hand", "Look", "Feet", "CatDaddy", "EgyptianDance", "HighlandDance", "RunningMan", "ShadowBoxing", "KarateMoves", "HulaDance", "MoonWalk" };
 		(string, Func<float, float>)[] done = { ("Done", t => t) };
 		GameObject avatar = Obj("Avatar", Obj("AvatarStand", null, new Vector3(0, 0, 3)).transform, new Vector3(1, 0, 0));
-		Add<Animator>(avatar, a => a.runtimeAnimatorController = StandaloneController(names.Select((n, i) => (n, i, i < 4 ? 2f : 3f, true, done)).ToArray()));
+		Add<Animator>(avatar, a => a.runtimeAnimatorController = Controller(names.Select((n, i) => (n, i, i < 4 ? 2f : 3f, true, done)).ToArray()));
 		Add<CORE_Anim_Controller>(avatar, c => c.avatar = avatar);
 	}
 
@@ -124,17 +105,17 @@ public static partial class Scenes
 	{
 		(string, Func<float, float>)[] none = new (string, Func<float, float>)[0];
 		GameObject blocker = Obj("Blocker", Obj("BlockerSpot", null, new Vector3(-3, 0, 10)).transform);
-		Add<Animator>(blocker, a => a.runtimeAnimatorController = StandaloneController(
+		Add<Animator>(blocker, a => a.runtimeAnimatorController = Controller(
 			new[] { "Idle", "LeftHigh", "LeftLow", "RightHigh", "RightLow", "FrontHigh", "FrontLow", "StepOn" }.Select((n, i) => (n, i, 1f, i == 0, none)).ToArray()));
 		Add<TD_Blocker_Anim_Controller>(blocker);
 		GameObject ramp = Obj("Ramptilian", Obj("RampSpot", null, new Vector3(0, 0, 20)).transform);
-		Add<Animator>(ramp, a => a.runtimeAnimatorController = StandaloneController(("Close", 0, 1f, true, none), ("Open", 1, 1f, true, none)));
+		Add<Animator>(ramp, a => a.runtimeAnimatorController = Controller(("Close", 0, 1f, true, none), ("Open", 1, 1f, true, none)));
 		Add<TD_Ramptilian_Anim_Controller>(ramp);
 		// Each state drives the three ball curves: zero but in the state that throws, shoots or catches.
 		Func<string, (string, Func<float, float>)[]> ball = curve =>
 			new[] { "BallThrown", "BallShot", "BallCaught" }.Select(c => (c, c == curve ? (Func<float, float>)(t => t) : t => 0)).ToArray();
 		GameObject trunker = Obj("Trunker", Obj("TrunkerSpot", null, new Vector3(3, 0, 10)).transform);
-		Add<Animator>(trunker, a => a.runtimeAnimatorController = StandaloneController(
+		Add<Animator>(trunker, a => a.runtimeAnimatorController = Controller(
 			("Idle", 0, 1f, true, ball(null)), ("Walk", 1, 1f, true, ball(null)), ("Run", 2, 0.5f, true, ball(null)),
 			("Celebrate", 3, 2f, false, ball(null)), ("Catch", 4, 1f, false, ball("BallCaught")),
 			("Throw", 5, 1f, false, ball("BallThrown")), ("Shoot", 6, 1f, false, ball("BallShot")), ("Dunk", 7, 1.5f, false, ball(null))));
@@ -145,7 +126,7 @@ public static partial class Scenes
 	[Scene("PowerupSpawner")]
 	static void PowerupSpawnerScene()
 	{
-		GameObject magnet = StandalonePrefab("PowerupMagnet"), shield = StandalonePrefab("PowerupShield");
+		GameObject magnet = Engine.Prefab(Obj("PowerupMagnet")), shield = Engine.Prefab(Obj("PowerupShield"));
 		Rend(magnet); Rend(shield);
 		Add<TdPowerupSpawner>(Obj("Spawner", null, new Vector3(0, 1, 30)), s => s.Prefabs = new[]
 		{

@@ -55,6 +55,23 @@ public static partial class Scenes
 		setup?.Invoke(c);
 		return c;
 	}
+	// A visible placeholder: an object with a renderer.
+	internal static GameObject Shown(string name, Transform parent, Vector3 position = default)
+	{
+		GameObject g = Obj(name, parent, position);
+		Rend(g);
+		return g;
+	}
+	// A placeholder animator controller: (name, RequestedState value, length in s, loops, float curves over normalized time).
+	internal static RuntimeAnimatorController Controller(params (string name, int requested, float length, bool loop, (string, Func<float, float>)[] curves)[] states) =>
+		new RuntimeAnimatorController
+		{
+			states = states.Select(s => new RuntimeAnimatorController.State
+			{
+				name = s.name, requested = s.requested, length = s.length, loop = s.loop,
+				curves = (s.curves ?? new (string, Func<float, float>)[0]).ToDictionary(c => c.Item1, c => c.Item2)
+			}).ToList()
+		};
 	internal static Renderer Rend(GameObject g) => Add<Renderer>(g, r => r.sharedMaterial = new Material { name = g.name });
 	internal static Texture2D Tex(string name) => new Texture2D { name = name };
 	internal static AudioClip Sound(string name) => new AudioClip { name = name };
