@@ -84,13 +84,13 @@ namespace UnityEngine
 
 		internal static void Activate(Component c)
 		{
-			if (!c.awoken) { c.awoken = true; Call(c, "Awake", null, false); }
-			if (c is Behaviour b && b.enabled && Object.Alive(c)) Call(c, "OnEnable", null, false);
+			if (!c.awoken) { c.awoken = true; Call(c, "Awake", null); }
+			if (c is Behaviour b && b.enabled && Object.Alive(c)) Call(c, "OnEnable", null);
 		}
 
 		internal static void Deactivate(Component c)
 		{
-			if (c.awoken && c is Behaviour b && b.enabled) Call(c, "OnDisable", null, false);
+			if (c.awoken && c is Behaviour b && b.enabled) Call(c, "OnDisable", null);
 			coroutines.RemoveAll(r => r.owner == c);
 		}
 
@@ -106,14 +106,13 @@ namespace UnityEngine
 		}
 
 		/// <summary>Calls a message method by name, as Unity does; false when the component has none.</summary>
-		internal static bool Call(Component c, string name, object arg, bool withArg)
+		internal static bool Call(Component c, string name, object arg)
 		{
 			MethodInfo m = Method(c.GetType(), name);
 			if (m == null) return false;
 			try
 			{
 				object[] args = m.GetParameters().Length == 0 ? null : new[] { arg };
-				if (args != null && !withArg) args[0] = null;
 				object result = m.Invoke(c, args);
 				if (result is IEnumerator e && c is MonoBehaviour mb) StartCoroutine(mb, e);
 			}
@@ -126,16 +125,16 @@ namespace UnityEngine
 			return true;
 		}
 
-		static void Each(string message, Func<Component, bool> filter = null)
+		static void Each(string message)
 		{
 			foreach (Component c in components.ToList())
-				if (Runs(c) && c is MonoBehaviour && (filter == null || filter(c))) Call(c, message, null, false);
+				if (Runs(c) && c is MonoBehaviour) Call(c, message, null);
 		}
 
 		static void StartPending()
 		{
 			foreach (Component c in components.ToList())
-				if (Runs(c) && !c.started) { c.started = true; Call(c, "Start", null, false); }
+				if (Runs(c) && !c.started) { c.started = true; Call(c, "Start", null); }
 		}
 
 		/// <summary>Runs frames of 1/60 s.</summary>
@@ -159,7 +158,7 @@ namespace UnityEngine
 			RunCoroutines(false);
 			foreach (Component c in components.ToList()) if (Runs(c)) c.Advance();
 			Each("LateUpdate");
-			GUI.Frame(() => { foreach (Component c in components.ToList()) if (Runs(c) && c is MonoBehaviour) { GUI.Begin(c); Call(c, "OnGUI", null, false); } });
+			GUI.Frame(() => { foreach (Component c in components.ToList()) if (Runs(c) && c is MonoBehaviour) { GUI.Begin(c); Call(c, "OnGUI", null); } });
 			RunCoroutines(true);
 			RunDestroys();
 			RunLoads();
@@ -173,7 +172,7 @@ namespace UnityEngine
 				if (!Object.Alive(inv.owner)) { invokes.Remove(inv); continue; }
 				if (!inv.owner.gameObject.activeInHierarchy) continue;
 				if (inv.repeat > 0) inv.due += inv.repeat; else invokes.Remove(inv);
-				if (!Call(inv.owner, inv.method, null, false))
+				if (!Call(inv.owner, inv.method, null))
 					Debug.LogError("Trying to Invoke method: " + inv.owner.GetType().Name + "." + inv.method + " couldn't be called.");
 			}
 		}
@@ -256,7 +255,7 @@ namespace UnityEngine
 		static void RemoveComponent(Component c)
 		{
 			if (c.gameObject.activeInHierarchy) Deactivate(c);
-			if (c.awoken) Call(c, "OnDestroy", null, false);
+			if (c.awoken) Call(c, "OnDestroy", null);
 			c.destroyed = true;
 			c.gameObject.components.Remove(c);
 			components.Remove(c);

@@ -110,7 +110,7 @@ namespace UnityEngine
 			bool received = false;
 			if (activeInHierarchy && methodName != null)
 				foreach (MonoBehaviour b in components.OfType<MonoBehaviour>().ToList())
-					if (Alive(b) && Engine.Call(b, methodName, value, true)) received = true;
+					if (Alive(b) && Engine.Call(b, methodName, value)) received = true;
 			if (!received && options == SendMessageOptions.RequireReceiver)
 				Debug.LogError("SendMessage " + methodName + " has no receiver!");
 		}
@@ -171,7 +171,7 @@ namespace UnityEngine
 			{
 				if (value == enabledValue) return;
 				enabledValue = value;
-				if (gameObject.activeInHierarchy && awoken) Engine.Call(this, value ? "OnEnable" : "OnDisable", null, false);
+				if (gameObject.activeInHierarchy && awoken) Engine.Call(this, value ? "OnEnable" : "OnDisable", null);
 			}
 		}
 		internal override void CopyTo(Component copy, Func<object, object> map)
