@@ -100,6 +100,14 @@ public class LockerTests : SceneTest, System.IDisposable
 		Assert.Equal("on off", Arrows());
 		Run("click GearManager NextGear\nclick GearManager PrevGear");
 		Assert.Equal("Cargo Shorts", Menu.LockerItemName.Text);
+
+		Ava.GenderID = 2;
+		Gear.ShowAccCatalog();
+		Select("611");
+		Run("click GearManager NextGear");
+		Assert.Equal("Wrist Band 0 Select", Menu.LockerItemName.Text + " " + Menu.ProductTextSkill.Text + " " + Offer());
+		Run("click GearManager NextGear");
+		Assert.Equal("Nebula Suit [#00FF00]3", Menu.LockerItemName.Text + " " + Menu.ProductTextSkill.Text);
 	}
 
 	[Fact]
