@@ -80,9 +80,10 @@ public class LockerTests : SceneTest, System.IDisposable
 			Engine.Step(1);
 			Assert.Equal(mode, Gear.ItemMode);
 		}
-		Gear.SelectShoes();
-		Run("frames 100");
+		Run("click MenuManager BringInLocker\nframes 30\nclick GearManager SelectShoes\nframes 200"); // a click while it opens
 		Assert.Equal("Container 5", Gear.LockerBtnScroller.SnappedItem.name);
+		Assert.Equal("Shoes", Gear.ItemMode);
+		Run("click MenuManager BringInLocker\nframes 200");
 		Assert.Equal("Shoes", Gear.ItemMode);
 	}
 

@@ -32,7 +32,6 @@ public class MenuPagesTests : SceneTest, IDisposable
 		Run("click MenuManager BringInHelp\nframes 1");
 		Assert.Contains("[panel] PanelMgr: Panel Help", Screen.ToString());
 		Assert.Equal(new[] { true, false, false, false, false, false, false }, Menu.HelpPanels.Select(Open));
-		Assert.Same(Menu.HelpContainer.gameObject, Menu.HelpScroller.SnappedItem);
 		for (int page = 1; page <= 7; page++)
 		{
 			Run("click MenuManager Help" + page);

@@ -52,13 +52,15 @@ public class UIPanelManager : MonoBehaviour
 }
 
 // Items are the row objects, children of the list, in order; the list's position 0..1 runs from the first
-// to the last, and the snapped item is the one nearest to it.
+// to the last. The snapped item is the one ScrollToItem last scrolled to, from the end of that scroll;
+// ScrollListTo moves the list without snapping.
 public class UIScrollList : MonoBehaviour
 {
 	readonly List<GameObject> items = new List<GameObject>();
 	float position, target, speed;
+	GameObject snapping;
 
-	public GameObject SnappedItem => items.Count == 0 ? null : items[(int)Math.Round(position * (items.Count - 1))];
+	public GameObject SnappedItem { get; private set; }
 
 	public void AddItem(UIListItemContainer item) => AddItem(item.gameObject);
 	public void AddItem(GameObject item) { item.transform.parent = transform; items.Add(item); }
@@ -75,20 +77,30 @@ public class UIScrollList : MonoBehaviour
 		if (destroyItems) items.ForEach(i => Destroy(i));
 		items.Clear();
 		position = target = 0;
+		SnappedItem = snapping = null;
 	}
 
-	public void ScrollListTo(float pos) => position = target = Mathf.Clamp01(pos);
+	public void ScrollListTo(float pos) { position = target = Mathf.Clamp01(pos); snapping = null; }
 
 	public void ScrollToItem(int index, float scrollTime)
 	{
 		target = items.Count < 2 ? 0 : Mathf.Clamp01((float)index / (items.Count - 1));
 		speed = scrollTime <= 0 ? float.MaxValue : Math.Abs(target - position) / scrollTime;
+		snapping = items[index];
 		if (scrollTime <= 0) position = target;
+		Settle();
 	}
 
 	void Update()
 	{
 		if (position != target) position = Math.Abs(target - position) <= speed * Time.unscaledDeltaTime ? target : position + Math.Sign(target - position) * speed * Time.unscaledDeltaTime;
+		Settle();
+	}
+
+	// A scroll to an item snaps that item once it ends.
+	void Settle()
+	{
+		if (position == target && snapping != null) { SnappedItem = snapping; snapping = null; }
 	}
 
 	public void UpdateCamera() { }
