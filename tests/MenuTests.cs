@@ -102,20 +102,22 @@ public class MenuTests : SceneTest
 	{
 		StartMenu(true);
 		SpaceSports.Data.Entities.Output.Account.Avatar a = ServiceManager.GetCurrentAvatar();
-		a.AttributeMatrix.Power = 5;
-		PlayerPrefs.SetInt(a.ID + "_Shirts", 278);
+		a.AttributeMatrix.Power = 1;
+		PlayerPrefs.SetInt("_Shirts", 309); // the Space Tee, Power 1
 		Run("click MenuManager BringInAvatarCreator\nframes 1\nclick MenuManager AvatarOnSelectFemale\nframes 2");
 		a = ServiceManager.GetCurrentAvatar();
 		Assert.Equal(2, a.GenderID);
 		Assert.Equal(0m, a.AttributeMatrix.Power);
-		Assert.Equal(0, PlayerPrefs.GetInt(a.ID + "_Shirts"));
+		Assert.Equal(0, PlayerPrefs.GetInt("_Shirts"));
 		Assert.Contains(a.Name, GameServer.Data["Names"]["female"].Select(n => (string)n));
+		Run("click GearManager PlaceFirstShirt\nclick GearManager BuyProduct_Select"); // the Star Top, Speed 1
+		Assert.Equal("0 1", a.AttributeMatrix.Power + " " + a.AttributeMatrix.Speed);
 
 		Run("click MenuManager AvatarOnSelectMale\nframes 2");
 		a = ServiceManager.GetCurrentAvatar();
 		Assert.Equal(1, a.GenderID);
-		Assert.Equal(5m, a.AttributeMatrix.Power);
-		Assert.Equal(278, PlayerPrefs.GetInt(a.ID + "_Shirts"));
+		Assert.Equal(1m, a.AttributeMatrix.Power);
+		Assert.Equal(309, PlayerPrefs.GetInt("_Shirts"));
 	}
 
 	[Fact]

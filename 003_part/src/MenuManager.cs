@@ -1133,10 +1133,10 @@ void AnimateHomeButton(){
 			PreviousAvatariPhone = null;
 		}
 		PreviousAvatariPhone = ServiceManager.CloneAvatar(a);
-		PreviousBottoms = PlayerPrefs.GetInt(a.ID + "_Bottoms", 0);
-		PreviousShirts = PlayerPrefs.GetInt(a.ID + "_Shirts", 0);
-		PreviousAcc = PlayerPrefs.GetInt(a.ID + "_Accessories", 0);
-		PreviousShoes = PlayerPrefs.GetInt(a.ID + "_Shoes", 0);
+		PreviousBottoms = PlayerPrefs.GetInt("_Bottoms", 0);
+		PreviousShirts = PlayerPrefs.GetInt("_Shirts", 0);
+		PreviousAcc = PlayerPrefs.GetInt("_Accessories", 0);
+		PreviousShoes = PlayerPrefs.GetInt("_Shoes", 0);
 		PreviousGender = a.GenderID;
 		AvatarUpdateName();
 		CloseMenuPanel();
@@ -2216,10 +2216,10 @@ void BackToLocker(){
 		{
 
 			ServiceManager.SetCurrentAvatar(ServiceManager.CloneAvatar(PreviousAvatariPhone));
-			PlayerPrefs.SetInt(a.ID + "_Bottoms", PreviousBottoms);
-			PlayerPrefs.SetInt(a.ID + "_Shirts", PreviousShirts);
-			PlayerPrefs.SetInt(a.ID + "_Accessories", PreviousAcc);
-			PlayerPrefs.SetInt(a.ID + "_Shoes", PreviousShoes);
+			PlayerPrefs.SetInt("_Bottoms", PreviousBottoms);
+			PlayerPrefs.SetInt("_Shirts", PreviousShirts);
+			PlayerPrefs.SetInt("_Accessories", PreviousAcc);
+			PlayerPrefs.SetInt("_Shoes", PreviousShoes);
 			Debug.Log(PreviousBottoms);
 			SSItem item = ServiceManager.GetItem(PreviousBottoms.ToString());
 			if(item != null)
@@ -2269,11 +2269,11 @@ void BackToLocker(){
 			avatar.HairStyleID = AvatarHairIndex + 1;
 			avatar.GenderID = 1;
 			
-			PlayerPrefs.SetInt(a.ID + "_Bottoms", 0);
-			PlayerPrefs.SetInt(a.ID + "_Shirts", 0);
-			PlayerPrefs.SetInt(a.ID + "_Accessories", 0);
-			PlayerPrefs.SetInt(a.ID + "_Shoes", 0);
-			PlayerPrefs.SetInt(a.ID + "_Suit", 0);
+			PlayerPrefs.SetInt("_Bottoms", 0);
+			PlayerPrefs.SetInt("_Shirts", 0);
+			PlayerPrefs.SetInt("_Accessories", 0);
+			PlayerPrefs.SetInt("_Shoes", 0);
+			PlayerPrefs.SetInt("_Suit", 0);
 			
 			for(int i = 0; i < AvatarBuilders.Length; ++i)
 			{
@@ -2306,10 +2306,10 @@ void BackToLocker(){
 		{
 			
 			ServiceManager.SetCurrentAvatar(ServiceManager.CloneAvatar(PreviousAvatariPhone));
-			PlayerPrefs.SetInt(a.ID + "_Bottoms", PreviousBottoms);
-			PlayerPrefs.SetInt(a.ID + "_Shirts", PreviousShirts);
-			PlayerPrefs.SetInt(a.ID + "_Accessories", PreviousAcc);
-			PlayerPrefs.SetInt(a.ID + "_Shoes", PreviousShoes);
+			PlayerPrefs.SetInt("_Bottoms", PreviousBottoms);
+			PlayerPrefs.SetInt("_Shirts", PreviousShirts);
+			PlayerPrefs.SetInt("_Accessories", PreviousAcc);
+			PlayerPrefs.SetInt("_Shoes", PreviousShoes);
 			SSItem item = ServiceManager.GetItem(PreviousBottoms.ToString());
 			if(item != null)
 			{
@@ -2360,11 +2360,11 @@ void BackToLocker(){
 			avatar.GenderID = 2;
 			
 			
-			PlayerPrefs.SetInt(a.ID + "_Bottoms", 0);
-			PlayerPrefs.SetInt(a.ID + "_Shirts", 0);
-			PlayerPrefs.SetInt(a.ID + "_Accessories", 0);
-			PlayerPrefs.SetInt(a.ID + "_Shoes", 0);
-			PlayerPrefs.SetInt(a.ID + "_Suit", 0);
+			PlayerPrefs.SetInt("_Bottoms", 0);
+			PlayerPrefs.SetInt("_Shirts", 0);
+			PlayerPrefs.SetInt("_Accessories", 0);
+			PlayerPrefs.SetInt("_Shoes", 0);
+			PlayerPrefs.SetInt("_Suit", 0);
 
 
 			avatar.AttributeMatrix.Power = 0;
