@@ -141,5 +141,10 @@ public class MenuTests : SceneTest
 		Assert.Equal(1, ServiceManager.GetAvatarCount());
 		Assert.Equal(0, ServiceManager.CurrentAvatar);
 		Assert.Single(GameServer.Data["Accounts"][0]["Avatars"], v => !(bool)v["Disabled"]);
+
+		Screen.GetStringBuilder().Clear();
+		Run("click MenuManager Cheat_LoadTD\nframes 130\nload 0\nframes 30"); // the next login
+		Assert.Contains("[panel] PanelMgr: Panel Home Base", Screen.ToString());
+		Assert.Equal((string)ServerAvatar(0)["Name"], Text("TxtAvatarName"));
 	}
 }

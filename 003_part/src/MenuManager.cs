@@ -579,6 +579,8 @@ public class MenuManager : MonoBehaviour
 	void OnDeleteAvatarSuccess(Account data, int Count)
 	{
 		ServiceManager.CurrentAvatar = Count - 1;
+		PlayerPrefs.SetInt("CURRENTAVATAR", ServiceManager.CurrentAvatar);
+		PlayerPrefs.SetInt("CURRENTAVATARID", (int)ServiceManager.GetCurrentAvatar().ID);
 		UpdateUICharacters();
 		SetAvatarSettings();
 	}
