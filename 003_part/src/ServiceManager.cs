@@ -386,9 +386,8 @@ public static class ServiceManager
     public static Dictionary<string, decimal> GetItemStats(SSItem item)
     {
         Dictionary<string, decimal> stats = new Dictionary<string, decimal>();
-        if (item.Attributes != null)
-            foreach (SpaceSports.Data.Entities.Output.System.Attribute att in item.Attributes)
-                stats[att.Name] = att.Value;
+        foreach (SpaceSports.Data.Entities.Output.System.Attribute att in item.Attributes)
+            stats[att.Name] = att.Value;
         return stats;
     }
 
