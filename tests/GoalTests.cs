@@ -85,6 +85,9 @@ public class GoalTests : SceneTest
 		Assert.Equal(2, Printed("[sound] fourStep"));
 		Run("frames 55");
 		Assert.Equal((0, 0, 1), (Player.scored, Keeper.lost, Player.canKick));
+		// Reset as after a save: at its start, blocker centred, its next win or loss heard.
+		Assert.Equal((0f, 1), (X("Monster"), Keeper.roarCheck));
+		Assert.Equal(0, X("Blocker"), 3);
 
 		// Wide of the goal: the keeper dives to its right, the ball meets nothing and comes back after 3 s.
 		Place("AvatarGoal", -6);

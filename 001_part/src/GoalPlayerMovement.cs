@@ -111,9 +111,12 @@ public class GoalPlayerMovement : MonoBehaviour {
 	void BallBack () {
 		ball.transform.parent = transform;
 		ball.transform.localPosition = ballHome;
-		// The keeper, held at its start after a save or in its lost pose after a goal, guards again.
+		// The keeper's idle branch resets it, after a goal as after a save; then it guards again. The branch
+		// centres the blocker before taking the keeper (the blocker's parent) back to its start, so it runs twice.
+		keeper.idle = 1;
+		keeper.GuardGoal();
+		keeper.GuardGoal();
 		keeper.idle = 0;
-		keeper.lost = 0;
 		canKick = 1;
 		scored = 0;
 		if (shots <= 0) {
