@@ -152,9 +152,10 @@ public class RunnerTests : SceneTest
 	[Fact]
 	public void WithoutAPassTheGateHitsAndSlowsTheRunner()
 	{
-		RunTo("Pass Gate", 2);
+		RunTo("Pass Gate", 2, tutorials: true);
 		Run("frames 120");
 		Assert.Equal(90, TdRunner.Health);
+		Assert.Null(Get<UIPanelManager>("UIManager").CurrentPanel);
 		Assert.InRange(Speed, 7.5f, 7.7f);
 		Assert.False(Get<TdFriend>("Friend").ColliderObject.enabled);
 	}
@@ -162,8 +163,9 @@ public class RunnerTests : SceneTest
 	[Fact]
 	public void AJumpIntoTheDunkZoneLeapsToTheHoopScoresAndGainsTimeThenHandsControlBack()
 	{
-		RunTo("Dunk Chance", 2);
+		RunTo("Dunk Chance", 2, tutorials: true);
 		Run("frames 80\nswipe up\nframes 10");
+		Assert.Null(Get<UIPanelManager>("UIManager").CurrentPanel);
 		SmoothLookAt cam = Get<SmoothLookAt>("Main Camera");
 		Assert.Equal((TdRunner.State.Controlled, "500", "Slam Dunk!"), (TdRunner.CurrentState, Text("CurrentScore"), Text("BonusText")));
 		Assert.Equal(("Hoop", false), (cam.target.name, cam.smooth));

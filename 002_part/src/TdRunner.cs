@@ -210,9 +210,13 @@ public class TdRunner : MonoBehaviour
 		Instance.avatar.ForceIdleState();
 	}
 	
+	/// <summary>
+	/// A hit also takes down a tutorial left up, as the tap tutorial is when the pass is missed.
+	/// </summary>
 	public static void Hit( int damage, string hitLocation )
 	{
 		Health -= damage;
+		TdHUD.DismissTutorial();
 		GameMenuManager.SetHealth( Health, true );
 	}
 	
@@ -264,11 +268,12 @@ public class TdRunner : MonoBehaviour
 	
 	/// <summary>
 	/// The simple dunk is asked for through the animator's condition, which requests it until it plays;
-	/// any other dunk action is requested by name.
+	/// any other dunk action is requested by name. The dunk is made, so its tutorial comes down.
 	/// </summary>
 	public static void ShowDunk( State state, string avatarAction, Vector3 targetLocalPosition )
 	{
 		CurrentState = state;
+		TdHUD.DismissTutorial();
 		if( avatarAction == "JumpDunkSimple" ) Instance.avatar.condition = avatarAction;
 		else Instance.avatar.MecState( avatarAction, 1 );
 	}
