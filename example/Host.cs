@@ -42,9 +42,10 @@ public static class Host
 			case "swipe": FingerGestures.RaiseSwipe(Vector2.zero, Enum.Parse<FingerGestures.SwipeDirection>(w[1], true), 1000); break;
 			case "set": Set(Found(w[1]), w[2], string.Join(" ", w.Skip(3))); break;
 			case "pref":
-				if (int.TryParse(w[2], out int i)) PlayerPrefs.SetInt(w[1], i); else PlayerPrefs.SetString(w[1], string.Join(" ", w.Skip(2)));
+				string key = string.Join(" ", w.Skip(1).SkipLast(1));
+				if (int.TryParse(w[^1], out int i)) PlayerPrefs.SetInt(key, i); else PlayerPrefs.SetString(key, w[^1]);
 				break;
-			case "show": Show(Found(w[1])); break;
+			case "show": Show(Found(rest)); break;
 			case "load":
 				if (int.TryParse(w[1], out int level)) Application.LoadLevel(level); else Application.LoadLevel(rest);
 				break;
@@ -83,7 +84,7 @@ public static class Host
 		if (g == null) return;
 		Engine.Print("show", g.name + " at " + g.transform.position + " active " + g.activeInHierarchy);
 		Renderer r = g.renderer;
-		if (r != null) Engine.Print("show", "  Renderer.material = " + r.sharedMaterial.name + " " + r.sharedMaterial.color + " " + Text(r.sharedMaterial.mainTexture));
+		if (r != null) Engine.Print("show", "  Renderer.material = " + r.sharedMaterial.name + " " + r.sharedMaterial.color + " " + Text(r.sharedMaterial.mainTexture) + " offset " + r.sharedMaterial.GetTextureOffset("_MainTex"));
 		foreach (Component c in g.GetComponents<Component>())
 		{
 			foreach (FieldInfo f in c.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public))

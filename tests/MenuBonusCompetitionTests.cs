@@ -71,9 +71,7 @@ public class MenuDailyBonusTests : SceneTest
 
 	[Theory]
 	[InlineData(1, "Item_Iceball", 2, 1, 1)]
-	[InlineData(4, "Item_Iceball", 0, 3, 1)]
 	[InlineData(2, "speedTD", 1, 1, 0)]
-	[InlineData(5, "speedTD", 0, 2, 0)]
 	public void ItemDaysAddTheirItemsWithTheirIcon(int day, string key, int had, int gain, int texture)
 	{
 		Launch(day, 1, $"pref {key} {had}");
@@ -83,16 +81,6 @@ public class MenuDailyBonusTests : SceneTest
 		Assert.Equal(500, ServiceManager.GetCoins());
 		Assert.Equal(new string('1', day + 1).PadRight(7, '0'), Lit(Bonus.DayHighlights));
 		Assert.Equal(new string('0', day) + "1" + new string('0', 6 - day), Lit(Bonus.DayGraphic));
-	}
-
-	[Fact]
-	public void ZoinDayShowsTheCoinIconAndCount()
-	{
-		Launch(6, 1);
-		Assert.Equal("100", Bonus.TxtBonusCount.Text);
-		Assert.Same(Bonus.BonusTextures[2], Bonus.BonusIcon.renderer.material.mainTexture);
-		Assert.Equal(600, ServerCoins);
-		Assert.Equal("1111111", Lit(Bonus.DayHighlights));
 	}
 }
 

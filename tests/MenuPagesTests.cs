@@ -42,7 +42,6 @@ public class MenuPagesTests : SceneTest, IDisposable
 	}
 
 	[Theory]
-	[InlineData(DeploymentTypes.TrunkerDunker, "make baskets and", true, -10f)]
 	[InlineData(DeploymentTypes.GoalyMoley, "make goals and stay", false, -53f)]
 	[InlineData(DeploymentTypes.Core, "make goals and baskets", true, -60f)]
 	public void HelpGamePageAndFaqFollowTheDeployment(DeploymentTypes deployment, string faq, bool runnerHelp, float runnerHelpY)

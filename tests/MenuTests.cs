@@ -24,6 +24,13 @@ public class MenuTests : SceneTest
 		Assert.Equal(PlayerPrefs.GetString("DEVICEID"), (string)GameServer.Data["Accounts"][0]["UserID"]);
 		Assert.Equal(1, PlayerPrefs.GetInt("IsNewUser"));
 		Assert.Equal("Panel Gender Select", Get<MenuManager>("MenuManager").PanelMgr.CurrentPanel.name);
+
+		// Without a device id the service refuses the login: no account and no panel.
+		Start("0");
+		ServiceManager.UserID = "";
+		Run("frames 30");
+		Assert.Empty(GameServer.Data["Accounts"]);
+		Assert.Null(Get<MenuManager>("MenuManager").PanelMgr.CurrentPanel);
 	}
 
 	[Fact]
@@ -95,6 +102,12 @@ public class MenuTests : SceneTest
 		Assert.Equal(bank[1], Text("TxtAvatarName"));
 		Run("click AvatarName Commit Captain Kim\nframes 2");
 		Assert.Equal("Captain Kim", (string)ServerAvatar()["Name"]);
+
+		// Past the bank's last name the bank is loaded again and the names start over.
+		Run("click MenuManager AvatarOnNextName\nclick MenuManager AvatarOnNextName\nclick MenuManager AvatarOnNextName");
+		Assert.Equal(bank[3], ServiceManager.GetCurrentAvatarName());
+		Run("frames 1\nclick MenuManager AvatarOnNextName");
+		Assert.Equal(bank[1], ServiceManager.GetCurrentAvatarName());
 	}
 
 	[Fact]

@@ -206,7 +206,7 @@ public class RunnerTests : SceneTest
 	public void PowerUpsGiveTimePointsByBoostLevelAndAZoinToTheAccount()
 	{
 		RunTo("Time Bonus", 2);
-		PlayerPrefs.SetInt("Bonus Points", 4);
+		Run("pref Bonus Points 4");
 		Run("frames 18");
 		Assert.Equal("Bonus Time +10", Text("BonusText"));
 		Assert.InRange(ClockGain, 9, 10);

@@ -1,7 +1,7 @@
 // Stand-in for the Google Play billing plug-in (GoogleIAB, GoogleIABManager) and the Amazon in-app purchasing
 // plug-in (AmazonIAP, AmazonIAPManager). They answer unpaid: a Google purchase raises purchaseFailedEvent,
-// an Amazon purchase gets no answer. Only a test's own call to AnswerPaid makes the next purchase succeed
-// (Google: the product is then owned until consumed). Answers are raised at once, inside the call.
+// an Amazon purchase gets no answer. Only a test's own call to GoogleIAB.AnswerPaid makes the next Google
+// purchase succeed (the product is then owned until consumed). Answers are raised at once, inside the call.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -64,24 +64,13 @@ public static class GoogleIAB
 
 public static class AmazonIAPManager
 {
+#pragma warning disable 0067 // never raised: an Amazon purchase goes unanswered
 	public static event Action<AmazonReceipt> purchaseSuccessfulEvent;
-	internal static void Purchased(string sku) => purchaseSuccessfulEvent?.Invoke(new AmazonReceipt { sku = sku });
+#pragma warning restore 0067
 }
 
 public static class AmazonIAP
 {
-	static int paid;
-	static AmazonIAP() { Engine.ResetParts += () => paid = 0; }
-
-	/// <summary>Test hook: the next purchase (or the next count) answers paid.</summary>
-	public static void AnswerPaid(int count = 1) => paid = count;
-
 	public static void initiateItemDataRequest(string[] skus) => Engine.Print("billing", "amazon item data request");
-	public static void initiatePurchaseRequest(string sku)
-	{
-		if (paid <= 0) { Engine.Print("billing", "purchase unanswered: " + sku); return; }
-		paid--;
-		Engine.Print("billing", "purchased " + sku);
-		AmazonIAPManager.Purchased(sku);
-	}
+	public static void initiatePurchaseRequest(string sku) => Engine.Print("billing", "purchase unanswered: " + sku);
 }

@@ -8,8 +8,8 @@ using System.Linq;
 
 namespace UnityEngine
 {
-	public enum WrapMode { Default = 0, Once = 1, Clamp = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
-	public enum QueueMode { CompleteOthers, PlayNow }
+	public enum WrapMode { Default = 0, Once = 1, Loop = 2, ClampForever = 8 }
+	public enum QueueMode { CompleteOthers }
 
 	public sealed class AnimationEvent
 	{
@@ -22,7 +22,6 @@ namespace UnityEngine
 		public float length;
 		public WrapMode wrapMode;
 		internal readonly List<AnimationEvent> events = new List<AnimationEvent>();
-		public AnimationClip() { }
 		public AnimationClip(string name, float length) { this.name = name; this.length = length; }
 		public void AddEvent(AnimationEvent e) => events.Add(new AnimationEvent { functionName = e.functionName, time = e.time });
 	}
@@ -34,7 +33,6 @@ namespace UnityEngine
 		public float time, speed = 1;
 		public WrapMode wrapMode;
 		public bool enabled;
-		public float length => clip.length;
 		internal bool queuedCopy;
 	}
 
@@ -80,17 +78,15 @@ namespace UnityEngine
 		{
 			AnimationState s = this[name];
 			if (s == null) return null;
-			if (mode == QueueMode.PlayNow || !isPlaying) { Play(name); return s; }
+			if (!isPlaying) { Play(name); return s; }
 			AnimationState q = new AnimationState { clip = s.clip, name = s.name, speed = s.speed, wrapMode = s.wrapMode, queuedCopy = true };
 			states.Add(q);
 			queue.Add(q);
 			return q;
 		}
-		public AnimationState CrossFadeQueued(string name) => PlayQueued(name);
 		public AnimationState CrossFadeQueued(string name, float fadeLength) => PlayQueued(name);
 		public AnimationState CrossFadeQueued(string name, float fadeLength, QueueMode mode) => PlayQueued(name, mode);
 		public void Rewind() { foreach (AnimationState s in states) s.time = 0; }
-		public void Stop() { foreach (AnimationState s in states) s.enabled = false; }
 
 		WrapMode Wrap(AnimationState s) => s.wrapMode != WrapMode.Default ? s.wrapMode : s.clip.wrapMode != WrapMode.Default ? s.clip.wrapMode : wrapMode;
 
@@ -104,7 +100,7 @@ namespace UnityEngine
 				s.time += Time.deltaTime * s.speed;
 				float length = Math.Max(s.clip.length, 1e-4f);
 				WrapMode wrap = Wrap(s);
-				bool loops = wrap == WrapMode.Loop || wrap == WrapMode.PingPong;
+				bool loops = wrap == WrapMode.Loop;
 				foreach (AnimationEvent e in s.clip.events)
 					if (Passed(before, s.time, e.time, length, loops)) gameObject.SendMessage(e.functionName);
 				if (s.time < length || !s.enabled) continue;

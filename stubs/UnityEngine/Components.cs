@@ -110,7 +110,6 @@ namespace UnityEngine
 		internal Vector3 force;
 		internal Quaternion? moveRotation;
 		public Quaternion rotation { get => transform.rotation; set => transform.rotation = value; }
-		public Vector3 position { get => transform.position; set => transform.position = value; }
 		public void AddForce(Vector3 force) => this.force += force;
 		public void MoveRotation(Quaternion rot) => moveRotation = rot;
 	}

@@ -120,7 +120,6 @@ namespace UnityEngine
 			{
 				Exception inner = ex.InnerException ?? ex;
 				Debug.LogError(inner.GetType().Name + ": " + inner.Message + " (" + c.GetType().Name + "." + name + ")");
-				if (Environment.GetEnvironmentVariable("ENGINE_TRACE") != null) Out.WriteLine(inner.StackTrace);
 			}
 			return true;
 		}

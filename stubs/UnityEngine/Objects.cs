@@ -50,7 +50,6 @@ namespace UnityEngine
 		public int layer;
 		public Transform transform { get; }
 
-		public GameObject() : this("New Game Object") { }
 		public GameObject(string name)
 		{
 			this.name = name;
@@ -137,7 +136,6 @@ namespace UnityEngine
 		internal bool awoken, started;
 		public Transform transform => gameObject.transform;
 		public override string name { get => gameObject.name; set => gameObject.name = value; }
-		public Component GetComponent(Type type) => gameObject.GetComponent(type);
 		public Component GetComponent(string type) => gameObject.GetComponent(type);
 		public T GetComponent<T>() => gameObject.GetComponent<T>();
 		public Renderer renderer => gameObject.renderer;
@@ -146,7 +144,6 @@ namespace UnityEngine
 		public AudioSource audio => gameObject.audio;
 		public Rigidbody rigidbody => gameObject.rigidbody;
 		public Camera camera => gameObject.camera;
-		public void SendMessage(string methodName) => gameObject.SendMessage(methodName);
 
 		// Copies this component's state into a clone; map points references inside the copied tree at the copy.
 		internal virtual void CopyTo(Component copy, Func<object, object> map)

@@ -64,7 +64,7 @@ namespace UnityEngine
 		public static void LogError(object message) => Engine.Out.WriteLine("ERROR: " + message);
 	}
 
-	public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
+	public enum TextAnchor { LowerRight }
 	public class GUIStyle { public TextAnchor alignment; }
 	public sealed class GUILayoutOption { }
 
@@ -115,7 +115,7 @@ namespace UnityEngine
 		public static void Label(string text, GUIStyle style, params GUILayoutOption[] options) => GUI.Draw("Label", text);
 	}
 
-	public enum RuntimePlatform { OSXEditor, OSXPlayer, WindowsPlayer, WindowsEditor, IPhonePlayer, Android, LinuxPlayer }
+	public enum RuntimePlatform { OSXEditor, WindowsEditor, Android }
 
 	public sealed class Application
 	{
@@ -144,7 +144,7 @@ namespace UnityEngine
 		public static bool pause { get; set; }
 	}
 
-	public enum DeviceType { Unknown, Handheld, Console, Desktop }
+	public enum DeviceType { Desktop }
 
 	public sealed class SystemInfo
 	{

@@ -1,7 +1,7 @@
 // Stand-in for the 2D Toolkit (tk2d) sprite animator: tk2dAnimatedSprite plays clips of frames from its clip
 // library (set by the scene; clip clipId from the start when playAutomatically) at each clip's frame rate in
 // scaled time, calls animationEventDelegate on entering a frame that carries an event (eventInt not 0) and
-// animationCompleteDelegate when a one-shot clip ends.
+// animationCompleteDelegate when the clip ends.
 using System;
 using UnityEngine;
 
@@ -14,7 +14,6 @@ public class tk2dSpriteAnimationClip
 {
 	public string name;
 	public float fps = 30;
-	public bool loop;
 	public tk2dSpriteAnimationFrame[] frames = new tk2dSpriteAnimationFrame[0];
 }
 
@@ -57,10 +56,9 @@ public class tk2dAnimatedSprite : MonoBehaviour
 		while (play == plays && clip != null && nextFrame <= time * clip.fps)
 		{
 			int k = nextFrame++;
-			if (!clip.loop && k >= n) { clip = null; animationCompleteDelegate?.Invoke(this, clipId); return; }
-			if (n == 0) return;
-			tk2dSpriteAnimationFrame frame = clip.frames[k % n];
-			if (frame != null && frame.eventInt != 0) animationEventDelegate?.Invoke(this, clip, frame, k % n);
+			if (k >= n) { clip = null; animationCompleteDelegate?.Invoke(this, clipId); return; }
+			tk2dSpriteAnimationFrame frame = clip.frames[k];
+			if (frame != null && frame.eventInt != 0) animationEventDelegate?.Invoke(this, clip, frame, k);
 		}
 	}
 }
