@@ -159,5 +159,10 @@ public class MenuTests : SceneTest
 		Run("click MenuManager Cheat_LoadTD\nframes 130\nload 0\nframes 30"); // the next login
 		Assert.Contains("[panel] PanelMgr: Panel Home Base", Screen.ToString());
 		Assert.Equal((string)ServerAvatar(0)["Name"], Text("TxtAvatarName"));
+
+		// The cheat retires the current avatar: the next login finds none active and makes a new one.
+		Run("click MenuManager Cheat_DisableAvatar\nload 0\nframes 30");
+		Assert.True((bool)ServerAvatar(0)["Disabled"]);
+		Assert.Equal((string)ServerAvatar(1)["Name"], ServiceManager.GetCurrentAvatarName());
 	}
 }
