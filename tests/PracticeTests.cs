@@ -27,6 +27,14 @@ public class PracticeTests : SceneTest
 		Vector3 v = Get<Rigidbody>("Ball").velocity;
 		// Facing +x, forward-left is +x and +z.
 		Assert.True(v.x > 2 && v.z > 2, v.ToString());
+		// A side key kicks once, or in rotate mode only turns the player.
+		Start("Practice");
+		Run("frames 1\nkey a\nframes 2\nrelease a");
+		Assert.Equal(-1.5f * 100 / 60, Get<Rigidbody>("Ball").velocity.x, 2);
+		Get<PlayerController>("Ball").kickMode = 1;
+		Run("key d\nframes 2");
+		Assert.Equal(-1.5f * 100 / 60, Get<Rigidbody>("Ball").velocity.x, 2);
+		Assert.Equal(10f, Engine.Find("SoccerPlayer").transform.eulerAngles.y, 1);
 	}
 
 	[Fact]

@@ -158,7 +158,7 @@ public class StandaloneTests : SceneTest, IDisposable
 		// A block flag set mid-sweep is cleared by the sweep; the game stops the sweep first.
 		Run("frames 90\nset Keeper MonsterGoalAI1.blockRight 1\nframes 1");
 		Assert.Equal(0, Get<MonsterGoalAI1>("Keeper").blockRight);
-		Run("set Keeper MonsterGoalAI1.moveRight 0\nset Keeper MonsterGoalAI1.moveLeft 0\nset Keeper MonsterGoalAI1.blockRight 1\nframes 65");
+		Run("set Keeper MonsterGoalAI1.moveRight 0\nset Keeper MonsterGoalAI1.moveLeft 0\nset Keeper MonsterGoalAI1.blockRight 1\nframes 61");
 		Assert.Equal((-0.65f, -2f), (keeper.localScale.x, block.position.x));
 		Assert.True(keeper.animation.IsPlaying("blockRight"));
 		Run("frames 70\nset Keeper MonsterGoalAI1.won 1\nframes 1");
@@ -167,6 +167,18 @@ public class StandaloneTests : SceneTest, IDisposable
 		Assert.Equal(2, Screen.ToString().Split("[sound] roar").Length);
 		Assert.Equal((0.65f, 0f, Vector3.zero), (keeper.localScale.x, block.position.x, keeper.position));
 		Assert.True(keeper.animation.IsPlaying("idle"));
+	}
+
+	[Fact]
+	public void OlderKeeperRunsOneGuardAtATime()
+	{
+		Start("OlderKeeper");
+		Run("frames 90\nset Keeper MonsterGoalAI1.jumpRight 1\nframes 30");
+		// The jump lands once, not once a frame.
+		Assert.Equal(3, Screen.ToString().Split("[sound] landing").Length);
+		Run("frames 100\nset Keeper MonsterGoalAI1.moveRight 0\nset Keeper MonsterGoalAI1.moveLeft 0\nset Keeper MonsterGoalAI1.blockLeft 1\nframes 150");
+		// After the block and its hold the keeper shuffles on, with no late block replayed over it.
+		Assert.True(Engine.Find("Keeper").animation.IsPlaying("shuffleRight"));
 	}
 
 	[Fact]

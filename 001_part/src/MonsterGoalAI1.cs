@@ -19,6 +19,7 @@ public class MonsterGoalAI1 : MonoBehaviour
     public object targetRotation, str;
     public GameObject rightEye, leftEye;
     public bool aiActive = true;
+    private bool guarding;
 
     /// <summary>
     /// The start position is recorded here for every later reset. Guarding and shuffling begin only
@@ -102,6 +103,7 @@ public class MonsterGoalAI1 : MonoBehaviour
 
         if (jumpRight == 1)
         {
+            jumpRight = 0;
             blockLeft = 0;
             animation.Play("blockRight");
 
@@ -223,6 +225,7 @@ public class MonsterGoalAI1 : MonoBehaviour
             yield return new WaitForSeconds(2);
             idle = 1;
         }
+        guarding = false;
     }
 
     /// <summary>
@@ -236,15 +239,18 @@ public class MonsterGoalAI1 : MonoBehaviour
         idle = 1;
     }
 
+    // Deactivation ends the running GuardGoal, so the next one may start.
+    public virtual void OnDisable() => guarding = false;
+
     public virtual void Update()
     {
         if (guard == 1)
         {
             turnToPlayer(leftEye);
             turnToPlayer(rightEye);
-            // A new coroutine starts every frame while guarding, so the waits in GuardGoal
-            // overlap. A flag set after a wait lands that much later, once per coroutine started.
-            StartCoroutine_Auto(GuardGoal());
+            // A new coroutine starts only once the last one has finished, so the waits in
+            // GuardGoal never overlap.
+            if (!guarding) { guarding = true; StartCoroutine_Auto(GuardGoal()); }
         }
     }
 }

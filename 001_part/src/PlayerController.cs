@@ -85,7 +85,7 @@ public class PlayerController : MonoBehaviour
         // This is 10 minus the seconds elapsed since Awake.
         restSeconds = countDownSeconds - guiTime;
 
-        if (Boo.Lang.Runtime.RuntimeServices.EqualityOperator(restSeconds, 0))
+        if ((float)restSeconds <= 0 && (float)restSeconds + Time.deltaTime > 0)
             Debug.Log("Time is over!");
 
         GUI.TextArea(new Rect(Screen.width - 310, Screen.height * .01f, 300, 50), message);
@@ -116,14 +116,12 @@ public class PlayerController : MonoBehaviour
         {
             Debug.Log("Value of KickMode: " + kickMode);
             if (Boo.Lang.Runtime.RuntimeServices.EqualityOperator(kickMode, 1)) rotateAround("a"); else kick("a");
-            kick("a");
         }
 
         if (Input.GetKeyDown("d"))
         {
             Debug.Log("Value of KickMode: " + kickMode);
             if (Boo.Lang.Runtime.RuntimeServices.EqualityOperator(kickMode, 1)) rotateAround("d"); else kick("d");
-            kick("d");
         }
 
         if (Input.GetKeyDown("q")) kick("q");
