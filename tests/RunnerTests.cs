@@ -35,6 +35,13 @@ public class RunnerTests : SceneTest
 		Run("frames 60");
 		Assert.Equal(90, TdRunner.Health);
 		Assert.Equal("0", Text("CurrentScore"));
+		// Reset for a later pass, the bar keeps its depth and hits again.
+		Get<TdObstacle>("Low Bar").ResetGame();
+		Runner.position = new Vector3(0, 0, Engine.Find("Low Bar").transform.position.z - 2);
+		Run("frames 12");
+		Assert.Equal(0.5f, Get<BoxCollider>("Low Bar/Strike").size.z);
+		Run("frames 180");
+		Assert.Equal(80, TdRunner.Health);
 
 		RunTo("Low Bar", 2);
 		Run("frames 114\nswipe down\nframes 60");
@@ -59,6 +66,10 @@ public class RunnerTests : SceneTest
 		Run("frames 60");
 		Assert.True(Runner.position.z > z + 5);
 		Assert.Equal(1, PlayerPrefs.GetInt("TdTutorialDuck"));
+		Get<TdObstacle>("Low Bar").ResetGame();
+		Runner.position = new Vector3(0, 0, Engine.Find("Low Bar").transform.position.z - 2);
+		Run("frames 180");
+		Assert.Equal(90, TdRunner.Health);
 	}
 
 	[Fact]
@@ -147,6 +158,13 @@ public class RunnerTests : SceneTest
 		Run("frames 40");
 		Assert.Equal("Avatar", Engine.Find("Ball").transform.parent.name);
 		Assert.Equal((100, "200", "Great Pass!"), (TdRunner.Health, Text("CurrentScore"), Text("BonusText")));
+
+		// A boosted runner's pass is quick too, and the ball is back before the runner is past the friend.
+		RunTo("Speed Boost", 2);
+		Run("frames 18");
+		Runner.position = new Vector3(0, 0, Engine.Find("Pass Gate").transform.position.z - 2);
+		Run("frames 70\nkey space\nframes 1\nrelease space\nframes 20");
+		Assert.Equal("Avatar", Engine.Find("Ball").transform.parent?.name);
 	}
 
 	[Fact]
@@ -178,6 +196,12 @@ public class RunnerTests : SceneTest
 		Assert.InRange(ClockGain, 3, 4);
 		Run("frames 20");
 		Assert.Equal((TdRunner.State.Run, 0f, "LookTarget", true), (TdRunner.CurrentState, Runner.position.y, cam.target.name, cam.smooth));
+		// Reset for a later pass, a second dunk plays its effect and hands control back too.
+		Get<TdDunkChance>("Dunk Chance").ResetGame();
+		Runner.position = new Vector3(0, 0, Engine.Find("Dunk Chance").transform.position.z - 2);
+		Run("frames 80\nswipe up\nframes 86");
+		Assert.Equal(3, Screen.ToString().Split("[effect] Dunk Effect").Length);
+		Assert.Equal((TdRunner.State.Run, "LookTarget"), (TdRunner.CurrentState, cam.target.name));
 	}
 
 	[Fact]
@@ -196,6 +220,14 @@ public class RunnerTests : SceneTest
 		Run("frames 40");
 		Assert.Equal(("1", 0), (Text("Ramp Hoop Score"), Get<TD_Ramptilian_Anim_Controller>("Ramptilian").stateToRequest));
 		Assert.True(In("JumpTramp") || In("JumpDunk"));
+		Run("frames 40");
+		Assert.Equal(TdRunner.State.Run, TdRunner.CurrentState);
+		Get<TdRamp>("Ramp").ResetGame();
+		Runner.position = new Vector3(Runner.position.x, 0, Engine.Find("Ramp").transform.position.z - 2);
+		Run("frames 90");
+		Assert.Equal(TdRunner.State.Controlled, TdRunner.CurrentState);
+		Run("frames 80");
+		Assert.Equal(TdRunner.State.Run, TdRunner.CurrentState);
 	}
 
 	void Pass(string powerup)
@@ -261,6 +293,11 @@ public class RunnerTests : SceneTest
 		Assert.InRange(Engine.Find("Avatar").transform.localPosition.x, -0.95f, -0.85f);
 		Run("frames 5\nswipe left\nframes 1");
 		Assert.Equal((-1f, TdRunner.TrackPosition.Left, TdRunner.State.Run), (Engine.Find("Avatar").transform.localPosition.x, TdRunner.TrackPosGoTo, TdRunner.CurrentState));
+		// A duck is not cut short by a request that its state does not allow.
+		Run("frames 30\nswipe down\nframes 2");
+		int duck = Get<TD_Avatar_Anim_Controller>("Avatar").stateToRequest;
+		TdRunner.SetAvatarAnimation("CatchRT", 1);
+		Assert.Equal(duck, Get<TD_Avatar_Anim_Controller>("Avatar").stateToRequest);
 	}
 
 	[Fact]

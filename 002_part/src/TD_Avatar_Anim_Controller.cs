@@ -780,6 +780,7 @@ public class TD_Avatar_Anim_Controller : MonoBehaviour {
 		}
 		
 		centerAnim = false;
+		allowPlay = false;
 		
 	}
 	
@@ -795,8 +796,8 @@ public class TD_Avatar_Anim_Controller : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// The current animator speed is saved into animSpeed before it is zeroed, so ResumeItween can
-	/// restore it. Disabling the component stops its update methods. Needs Start to have run.
+	/// animSpeed keeps the requested speed while the animator is zeroed, so ResumeItween can restore
+	/// it. Disabling the component stops its update methods. Needs Start to have run.
 	/// </summary>
 	public void PauseItween(){
 		
@@ -805,7 +806,6 @@ public class TD_Avatar_Anim_Controller : MonoBehaviour {
 		enabled = false;
 		iTween.Pause(this.gameObject);
 		prevBaseState = currentBaseState;
-		animSpeed = anim.speed;
 		anim.speed = 0;
 		anim.SetFloat("Speed",0);
 		

@@ -26,6 +26,7 @@ public class TdDunkChance : TdObstacle
 		base.ResetGame();
 		_dunked = false;
 		_dunkedCall = false;
+		_cameraReset = false;
 	}
 	
 	protected override void HitStage(Stage st)

@@ -48,8 +48,8 @@ public class TdFriend : MonoBehaviour
 		
 		if( TdRunner.HasSpeedBoost() )
 		{
-			// Under a speed boost the ball moves at 2 units per second instead of passSpeed.
-			iTween.MoveTo( _ball, iTween.Hash("position", hands.position, "speed", 2, "easetype", iTween.EaseType.linear, "delay", 0.0f, "oncomplete", "BallCaught", "oncompletetarget", gameObject ) );
+			// Under a speed boost the ball moves at twice passSpeed.
+			iTween.MoveTo( _ball, iTween.Hash("position", hands.position, "speed", passSpeed * 2, "easetype", iTween.EaseType.linear, "delay", 0.0f, "oncomplete", "BallCaught", "oncompletetarget", gameObject ) );
 		}
 		else
 		{

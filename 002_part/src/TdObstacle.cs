@@ -38,6 +38,8 @@ public class TdObstacle : MonoBehaviour
 	public virtual void ResetGame()
 	{
 		_stage = Stage.Waiting;
+		_effectApplied = false;
+		isTutorial = false;
 		CancelInvoke("CheckStrike");
 	}
 	
@@ -51,6 +53,7 @@ public class TdObstacle : MonoBehaviour
 	
 	void EnterReady( TriggerProxy pr, GameObject obj )
 	{
+		float depth = maxColliderDepth;
 		if( boxCollider != null )
 		{
 			if( TdRunner.HasSpeedBoost() )
@@ -104,7 +107,7 @@ public class TdObstacle : MonoBehaviour
 				
 				if( requiredAction == TdRunner.State.Duck )
 				{
-					maxColliderDepth /= 2f;
+					depth /= 2f;
 				}
 				
 				if( requiredAction == TdRunner.State.DodgeLeft || requiredAction == TdRunner.State.DodgeRight || requiredAction == TdRunner.State.Duck )
@@ -112,7 +115,7 @@ public class TdObstacle : MonoBehaviour
 					// Depth moves from max to min as BasePower goes from 0 to 2. With max 1, min
 					// 0.1 and BasePower 1, depth is 0.55. Lerp clamps, so BasePower 2 or more
 					// gives min.
-					boxCollider.size = new Vector3( 1, 1, Mathf.Lerp( maxColliderDepth, minColliderDepth, TdRunner.BasePower / 2.0f ) );
+					boxCollider.size = new Vector3( 1, 1, Mathf.Lerp( depth, minColliderDepth, TdRunner.BasePower / 2.0f ) );
 				}
 			}
 		}

@@ -27,6 +27,7 @@ public class TdRamp : TdObstacle
 	{
 		base.ResetGame();
 		_dunked = false;
+		_cameraReset = false;
 	}
 	
 	protected override void HitStage(Stage st)

@@ -24,6 +24,7 @@ public class TdRampHit : TdObstacle
 	{
 		base.ResetGame();
 		_dunked = false;
+		Ignore = false;
 	}
 	
 	protected override void HitStage(Stage st)
