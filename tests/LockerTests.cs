@@ -477,6 +477,11 @@ public class LockerTests : SceneTest, System.IDisposable
 		Run("click PlayerMessaging CloseCallback\nframes 60");
 		PlayerMessaging.BringMessage("Tip", "Body", "", r.gameObject, "Go", true);
 		Run("click PlayerMessaging CloseCallback\nframes 60");
+		// Closed without its callback; the next message without one calls nothing on Go.
+		PlayerMessaging.BringMessage("Later", "Body", "", r.gameObject, "Go");
+		Run("click PlayerMessaging CloseCallback\nframes 60");
+		PlayerMessaging.BringMessage("Plain", "Body");
+		Run("click PlayerMessaging Callback\nframes 60");
 		Assert.Equal(new[] { "Go", "Closed", "Go" }, r.Got);
 		Assert.False(Msg.PopUp.activeSelf);
 	}

@@ -128,6 +128,23 @@ public class MenuCompetitionTests : SceneTest
 	}
 
 	[Fact]
+	public void CompetitionReceivedAgainCountsOnceAndADestroyedManagerHearsNoMore()
+	{
+		StartMenu();
+		ServiceManager.GetCompetition();
+		Run("frames 1");
+		int sec = int.Parse(Countdown.Split(' ')[3]);
+		Run("frames 60");
+		Assert.Equal(sec - 1, int.Parse(Countdown.Split(' ')[3]));
+
+		Run("click CompetitionManager Cheat_LoadTD\nframes 2");
+		Screen.GetStringBuilder().Clear();
+		ServiceManager.GetCompetition();
+		Run("frames 1");
+		Assert.DoesNotContain("Best score", Screen.ToString());
+	}
+
+	[Fact]
 	public void CountdownBorrowsDownEachUnit()
 	{
 		StartMenu();

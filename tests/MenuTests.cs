@@ -108,6 +108,12 @@ public class MenuTests : SceneTest
 		Assert.Equal(bank[3], ServiceManager.GetCurrentAvatarName());
 		Run("frames 1\nclick MenuManager AvatarOnNextName");
 		Assert.Equal(bank[1], ServiceManager.GetCurrentAvatarName());
+
+		// A female avatar past the last name loads the female bank again.
+		Run("click MenuManager AvatarOnSelectFemale\nframes 2");
+		GameServer.Data["Names"]["female"] = new JArray("Ada", "Bea", "Cat");
+		Run("click MenuManager AvatarOnNextName\nclick MenuManager AvatarOnNextName\nclick MenuManager AvatarOnNextName\nframes 1\nclick MenuManager AvatarOnNextName");
+		Assert.Equal("Bea", ServiceManager.GetCurrentAvatarName());
 	}
 
 	[Fact]
@@ -142,6 +148,8 @@ public class MenuTests : SceneTest
 		Assert.Equal(1, ServiceManager.CurrentAvatar);
 		Assert.Equal("Panel Avatar", Get<MenuManager>("MenuManager").PanelMgr.CurrentPanel.name);
 		string second = ServiceManager.GetCurrentAvatarName();
+		Run("click MenuManager SaveAvatarSettings\nframes 2"); // the new avatar's colours stay as made
+		Assert.All(new[] { "HairStyleColorID", "ChestStyleColorID", "PantStyleColorID", "FacialStructureColorID" }, k => Assert.Equal(1, (int)ServerAvatar(1)[k]));
 
 		Run("click MenuManager GoToPrevAvatar");
 		Assert.Equal(0, PlayerPrefs.GetInt("CURRENTAVATAR"));

@@ -57,6 +57,12 @@ public class CompetitionManager : MonoBehaviour
         ServiceManager.OnCompetitionSuccess -= new ServiceManager.GetCompetitionSuccess(OnGetCompetition);
     }
 
+    void OnDestroy()
+    {
+        OnDisableCallback();
+        ServiceManager.OnCompetitionResultsSuccess -= new ServiceManager.GetCompetitionResultsSuccess(OnGetHighscoresSuccess);
+    }
+
     /// <summary>
     /// Please call this manually before invoking any parts of this script
     /// </summary>
@@ -126,9 +132,9 @@ public class CompetitionManager : MonoBehaviour
             {
                 MenuManager.GetInstace().PopMgr.BringIn("Comp Reminder");                
                 num = 0;
+                this.Invoke("DismissHelper", 6.0f);
             }
             PlayerPrefs.SetInt(Data.Name + "RUNS", num);
-            this.Invoke("DismissHelper", 6.0f);
         }        
     }
 
@@ -143,7 +149,9 @@ public class CompetitionManager : MonoBehaviour
         CurHours = hours;
         CurMin = min;
         CurSec = sec;
-        // First tick after 1 second, then every second until CompetitionOver cancels it.
+        // First tick after 1 second, then every second until CompetitionOver cancels it; new data
+        // restarts it.
+        CancelInvoke("CountDown");
         InvokeRepeating("CountDown", 1f, 1f);
     }
 
@@ -192,7 +200,8 @@ public class CompetitionManager : MonoBehaviour
     {
         Debug.Log("CompetitionOver");
         this.CancelInvoke("CountDown");
-        // Subscribed here; OnGetHighscoresSuccess removes it only when results are non-empty.
+        // Subscribed here once; OnGetHighscoresSuccess removes it only when results are non-empty.
+        ServiceManager.OnCompetitionResultsSuccess -= new ServiceManager.GetCompetitionResultsSuccess(OnGetHighscoresSuccess);
         ServiceManager.OnCompetitionResultsSuccess +=new ServiceManager.GetCompetitionResultsSuccess(OnGetHighscoresSuccess);
         ServiceManager.GetCompetitionResults(CompetitionManager.CompetitionID);
     }

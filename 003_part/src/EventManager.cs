@@ -40,6 +40,7 @@ public class EventManager : MonoBehaviour {
         int i = PlayerPrefs.GetInt(eve.EventName, 0);
         ++i;
         eve.TriggerCount = i;
+        eve.Value = val.ToString();
 
         ServiceManager.SendEvent(eve);
     }

@@ -401,6 +401,8 @@ public class MenuManager : MonoBehaviour
 		
 		ServiceManager.OnGetHighscoresSuccess -= OnGetHighscoresSuccess;
 		ServiceManager.OnGetHighscoresFail -= OnGetHighscoresFail;
+		ServiceManager.OnUnableToConnect -= OnUnableToConnect;
+		ServiceManager.OnGetVersionSuccess -= OnGetVersion;
 		HighscoreList[_GameID].ClearList(true);
 		PlayerPrefs.SetInt("PM_NEWRANK", 0);
 
@@ -562,9 +564,9 @@ public class MenuManager : MonoBehaviour
 		AvatarLegsIndex = a.PantStyleID - 1;
 		AvatarGender = a.GenderID;
 		AvatarSkinColorIndex = a.FacialStructureColorID - 1;
-		AvatarHairColorIndex = a.HairStyleColorID;
-		AvatarShirtColorIndex = a.ChestStyleColorID;
-		AvatarLegsColorIndex = a.PantStyleColorID;
+		AvatarHairColorIndex = a.HairStyleColorID - 1;
+		AvatarShirtColorIndex = a.ChestStyleColorID - 1;
+		AvatarLegsColorIndex = a.PantStyleColorID - 1;
 
 		BringInAvatarCreator();
 		for(int i = 0; i < AvatarBuilders.Length; ++i)
@@ -629,8 +631,8 @@ public class MenuManager : MonoBehaviour
 
 		ServiceManager.OnGetNamesSuccess += OnGetNames;
 
-		SpaceSports.Data.Entities.Output.Account.Avatar a = ServiceManager.GetCurrentAvatar();
 		ServiceManager.CurrentAvatar = PlayerPrefs.GetInt("CURRENTAVATAR", 0);
+		SpaceSports.Data.Entities.Output.Account.Avatar a = ServiceManager.GetCurrentAvatar();
 		PlayerPrefs.SetInt("CURRENTAVATARID", (int)a.ID);
 		SSMenuManager.currentAvatar = (int)a.ID;
 
@@ -1201,7 +1203,7 @@ void AnimateHomeButton(){
 			levelID = 3;
 		}
 
-		ServiceManager.GetScore("alltime", SSCompetitionPullType.BY_DATE, levelID);
+		ServiceManager.GetScore(_highscoreMode, SSCompetitionPullType.BY_DATE, levelID);
 		YourChamp.Text = string.Empty;
 		YourChampScore.Text = string.Empty;
 
@@ -2018,7 +2020,7 @@ void BackToLocker(){
 		AvatarName_PrevBtn.SetActive(true);
 		if(AvatarCurrentName >= AvatarNames.Length - 1)
 		{
-			ServiceManager.UpdateNameBank("male");
+			ServiceManager.UpdateNameBank(ServiceManager.GetCurrentAvatar().GenderID == 2 ? "female" : "male");
 			
 		}else
 		{
@@ -2979,6 +2981,7 @@ void BackToLocker(){
 	public void OnGetHighscoresFail(string error)
 	{
 		HighscoreFeedback.Text = "Unable To Connect";
+		ServiceManager.OnGetHighscoresSuccess -= OnGetHighscoresSuccess;
 		
 		HighscoreBtns[0].collider.enabled = true;
 		HighscoreBtns[1].collider.enabled = true;
@@ -3032,6 +3035,8 @@ void BackToLocker(){
 			ServiceManager.OnDeleteAvatarSuccess -= OnDeleteAvatarSuccess;
 			ServiceManager.OnGetHighscoresSuccess -= OnGetHighscoresSuccess;
 			ServiceManager.OnGetHighscoresFail -= OnGetHighscoresFail;
+			ServiceManager.OnUnableToConnect -= OnUnableToConnect;
+			ServiceManager.OnGetVersionSuccess -= OnGetVersion;
 			CompManager.OnDisableCallback ();
 			LaunchTD ();
 		}

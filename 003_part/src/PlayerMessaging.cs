@@ -166,6 +166,7 @@ public class PlayerMessaging : MonoBehaviour {
 	            Instance.CallbackFunction = cbFunction;
 	            Instance.OnCloseCallbackFunction = onCloseCallBack;
 	        }
+	        else Instance.CallbackObject = null;
 
 			if (tag != string.Empty)
             	PlayerPrefs.SetInt(tag, 1);
@@ -202,6 +203,7 @@ public class PlayerMessaging : MonoBehaviour {
 					Instance.GoButton.SetActive(false);
 				}
 	        }
+	        else Instance.CallbackObject = null;
 	        if (tag != string.Empty)
             	PlayerPrefs.SetInt(tag, 1);
 
