@@ -133,7 +133,7 @@ public static partial class Scenes
 
 	/// <summary>
 	/// The mole stage: the player "Avatar" (PlayerControllerNew), the 3D "Monster" (Monster_AI) throwing balls and
-	/// dropping moles, the sprite monster "MonsterSprite" (MonsterAnimController) throwing through "HandLeft" (LockOn)
+	/// dropping moles, the sprite monster "MonsterSprite" (MonsterAnimController) throwing through "HandLeft"/"HandRight" (LockOn)
 	/// at its targets, "Camera-1" that shakes, the mole prefabs; the HUD.
 	/// </summary>
 	[Scene("MoleStage")]
@@ -182,7 +182,7 @@ public static partial class Scenes
 		GameObject thrown = GoalPrefab("ThrownBall");
 		Add<Rigidbody>(thrown);
 		Add<LockOn>(Obj("HandLeft", sprite.transform, new Vector3(0.8f, 1, 0)), l => { l.player = player; l.soccerBallClone = thrown; l.throwMode = 1; });
-		Obj("HandRight", sprite.transform, new Vector3(-0.8f, 1, 0));
+		Add<LockOn>(Obj("HandRight", sprite.transform, new Vector3(-0.8f, 1, 0)), l => { l.player = player; l.soccerBallClone = thrown; l.throwMode = 1; });
 		Add<MonsterAnimController>(sprite, m =>
 		{
 			m.targets = Enumerable.Range(0, 5).Select(i => Obj("Target" + i, null, new Vector3(i - 2, 0, 8))).ToArray();

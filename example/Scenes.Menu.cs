@@ -114,6 +114,7 @@ public static partial class Scenes
 		menu.AvatarBuilders[0].Builder = Add<AvatarBuilder>(Obj("Avatar", menu.AvatarBuilders[0].transform));
 		Fill(menu.AvatarBuilders[0].Builder, MenuSizes);
 		Fill(menu.AvatarBuilders[0], MenuSizes);
+		SceneAssetLoader.LiveURL = SceneAssetLoader.DevURL = "http://127.0.0.1:8000/"; // the package server: a local one, as for JSONQuery
 		menu.gm_Package = Add<SceneAssetLoader>(Obj("gm_Package", root.transform), l => l.PackageName = "gm_package");
 		menu.taxi_Package = Add<SceneAssetLoader>(Obj("taxi_Package", root.transform), l => l.PackageName = "taxi_package");
 		// Made before Fill: a second CompetitionManager's Init would destroy this one and subscribe neither.
@@ -134,7 +135,7 @@ public static partial class Scenes
 		}
 		Fill(gm, MenuSizes);
 		// The locker's category buttons in the scroller's order (GearManager.ScrollToButton): Accessories, Bottoms, Shoes, Shirts, Hair, Skin, Action.
-		string[] containers = { "Container 1", "Container 2", "Container 5", "Container 4", "Container 3", "Container 6", "Container 7" };
+		string[] containers = { "Container 1", "Container 2", "Container 3", "Container 4", "Container 5", "Container 6", "Container 7" };
 		for (int i = 0; i < containers.Length; i++) { gm.LockerBtns[i].name = containers[i]; gm.LockerBtnScroller.AddItem(gm.LockerBtns[i]); }
 
 		Fill(menu.CompManager, MenuSizes);

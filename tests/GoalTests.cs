@@ -340,4 +340,24 @@ public class GoalTests : SceneTest
 		Assert.Equal(2, Printed("[level] 0"));
 		Assert.Same(Engine.Find("Loader2(Clone)"), MenuManager.LoaderObject);
 	}
+
+	[Fact]
+	public void FirstPhaseModeShowsTheStoredIceballCount()
+	{
+		Start("game_GoalyMoley");
+		Run("pref Item_Iceball 5\nframes 1\npref Item_Iceball 7");
+		GameMenuManager.SetGameMode("phase1");
+		Assert.Equal("7", Text("IceballCountText"));
+	}
+
+	[Fact]
+	public void SpriteMonsterAtItsLeftStepLimitPicksAnotherClip()
+	{
+		// Holder slot 3 holds the shuffle (clip 3), which it may not pick there.
+		Start("MoleStage");
+		Run("frames 1\nset MonsterSprite MonsterAnimController.stepCount -2\nset MonsterSprite MonsterAnimController.gameSpeed 1");
+		Get<MonsterAnimController>("MonsterSprite").holder = new[] { 0, 1, 2, 3, 4 };
+		Assert.True(System.Threading.Tasks.Task.Run(() => Run("frames 300")).Wait(10000));
+		Assert.NotEqual(3, Get<tk2dAnimatedSprite>("MonsterSprite").clipId);
+	}
 }

@@ -81,7 +81,7 @@ public class LockerTests : SceneTest, System.IDisposable
 			Assert.Equal(mode, Gear.ItemMode);
 		}
 		Run("click MenuManager BringInLocker\nframes 30\nclick GearManager SelectShoes\nframes 200"); // a click while it opens
-		Assert.Equal("Container 5", Gear.LockerBtnScroller.SnappedItem.name);
+		Assert.Equal("Container 3", Gear.LockerBtnScroller.SnappedItem.name);
 		Assert.Equal("Shoes", Gear.ItemMode);
 		Run("click MenuManager BringInLocker\nframes 200");
 		Assert.Equal("Shoes", Gear.ItemMode);

@@ -236,18 +236,37 @@ public class MenuPagesTests : SceneTest, IDisposable
 		Assert.NotNull(Engine.Find("GMLoader(Clone)"));
 		Run("frames 1");
 		Assert.Contains("[level] game_GoalyMoley", Screen.ToString());
+		// A quick taxi launch through the same loader loads the level once.
+		Screen.GetStringBuilder().Clear();
+		SSMenuManager.EnableTaxi(true, "Panel GM LoadScreen");
+		Run("frames 1");
+		Assert.Single(Screen.ToString().Split('\n'), l => l.StartsWith("[level]"));
 	}
 
 	[Fact]
-	public void StartedPackagesAreReady()
+	public void StartedPackagesAreReadyOnceDownloaded()
 	{
+		var free = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+		free.Start();
+		int port = ((System.Net.IPEndPoint)free.LocalEndpoint).Port;
+		free.Stop();
+		using var server = new System.Net.HttpListener();
+		server.Prefixes.Add("http://127.0.0.1:" + port + "/");
 		Start("0");
+		SceneAssetLoader.LiveURL = "http://127.0.0.1:" + port + "/";
 		string fresh = "package_" + Guid.NewGuid();
-		new GameObject("Package").AddComponent<SceneAssetLoader>().PackageName = fresh;
-		Assert.False(SceneAssetLoader.IsAssetReady(fresh));
+		SceneAssetLoader refused = new GameObject("Package").AddComponent<SceneAssetLoader>();
+		refused.PackageName = fresh;
+		for (int i = 0; i < 500 && refused.download?.isDone != true; i++) { Run("frames 1"); System.Threading.Thread.Sleep(10); }
 		Run("frames 1");
-		Assert.True(SceneAssetLoader.IsAssetReady(fresh));
-		Assert.True(SceneAssetLoader.IsAssetReady(Menu.gm_Package.PackageName));
-		Assert.True(SceneAssetLoader.IsAssetReady(Menu.taxi_Package.PackageName));
+		Assert.False(refused.Ready || SceneAssetLoader.IsAssetReady(fresh)); // nothing answered
+		server.Start();
+		void Serve() => server.GetContextAsync().ContinueWith(t => { t.Result.Response.Close(); Serve(); });
+		Serve();
+		SceneAssetLoader package = new GameObject("Package").AddComponent<SceneAssetLoader>();
+		package.PackageName = fresh;
+		for (int i = 0; i < 500 && !SceneAssetLoader.IsAssetReady(fresh); i++) { Run("frames 1"); System.Threading.Thread.Sleep(10); }
+		Assert.True(package.Ready);
+		Assert.Contains("Downloaded game packages:" + fresh, Screen.ToString());
 	}
 }

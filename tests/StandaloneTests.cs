@@ -224,6 +224,11 @@ public class StandaloneTests : SceneTest, IDisposable
 			Assert.InRange(Get<Animator>("Avatar").GetInteger("RequestedState"), 0, 2);
 		}
 		Assert.Equal(1.5f, Get<Animator>("Avatar").speed);
+		// Left to dance, it goes next to the state asked for (MoonWalk is never a random pick).
+		Run("set Avatar CORE_Anim_Controller.StayIdle False");
+		avatar.MecState("MoonWalk", 1f);
+		for (int f = 0; f < 600 && !In("Avatar", "MoonWalk"); f++) Run("frames 1");
+		Assert.True(In("Avatar", "MoonWalk"));
 	}
 
 	[Fact]

@@ -202,7 +202,7 @@ public class CORE_Anim_Controller : MonoBehaviour {
         // if we're ready for a change from one state to the next
         if (readyForStateChange && randFound) 
         {
-            // store the new state that we want to go into (4-10)
+            // store the new state that we want to go into (4-10, or the one MecState asked for)
             stateToRequest = newState;
             
             // if we're in idle state
@@ -260,9 +260,13 @@ public class CORE_Anim_Controller : MonoBehaviour {
     /// </summary>
     public void MecState(string anim2play,float speed)
     {
-        // Only stores values; animSpeed is applied at the next state change in Update.
+        // Only stores values; the state, as the next pick, and animSpeed are applied at the next
+        // state change in Update.
         animSpeed = speed; // sets the g'vars to specified values
         stateToRequest = animState[anim2play];
+        newState = stateToRequest;
+        randFound = true;
+        idleCheck = 1;
     }
 
     private void FixDrift()

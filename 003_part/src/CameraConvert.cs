@@ -23,7 +23,7 @@ public class CameraConvert : MonoBehaviour {
 		}
 		
 		//set camera angle of view to match Maya's for correct perspective
-		if (mayaCameraAngleOfView >= 0.0) 
+		if (mayaCameraAngleOfView > 0.0) 
 		{
 			// The angle is scaled by 0.596, so an angle of 54 gives a field of view of about 32.2.
 			camera.fov = mayaCameraAngleOfView *0.596f;

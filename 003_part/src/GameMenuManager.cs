@@ -132,9 +132,9 @@ public class GameMenuManager : MonoBehaviour
 			}
 		}
 		
-		// In "phase1" PowerUpText keeps the speed count, so the ice-ball label is copied from
-		// whatever PowerUpText already shows.
-		_Instance.IceballCountText.Text = _Instance.PowerUpText.Text;
+		// In "phase1" PowerUpText keeps the speed count; the ice-ball label always shows the stored
+		// ice-ball count.
+		_Instance.IceballCountText.Text = cosmetics.ToString();
 
 	}
 	

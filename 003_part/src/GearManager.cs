@@ -345,8 +345,8 @@ public class GearManager : MonoBehaviour
 		{
 			return;
 		}
-		// The container names map to the scroller's child objects. Container 3 is Hair and
-		// Container 5 is Shoes.
+		// The container names map to the scroller's child objects in ScrollToButton order:
+		// Container 3 is Shoes and Container 5 is Hair.
 		switch (LockerBtnScroller.SnappedItem.gameObject.name)
 		{
 			case "Container 1":
@@ -356,13 +356,13 @@ public class GearManager : MonoBehaviour
 				ShowBottomsCatalog();
 				break;
 			case "Container 3":
-				ShowHairCatalog();
+				ShowShoesCatalog();
 				break;
 			case "Container 4":
 				ShowShirtsCatalog();
 				break;
 			case "Container 5":
-				ShowShoesCatalog();
+				ShowHairCatalog();
 				break;
 			case "Container 6":
 				ShowSkinCatalog();
@@ -701,7 +701,6 @@ public class GearManager : MonoBehaviour
 					break;
 				} 
 
-				if (item.GenderID == ava.GenderID)
 				if (item.GenderID == ava.GenderID || item.GenderID == 3) 
 				if (item.ItemType == ItemMode) 
 				if ((("Accessories" == this.ItemMode && item.Suit != string.Empty) || item.Suit == string.Empty)) 

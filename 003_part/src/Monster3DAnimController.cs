@@ -152,7 +152,7 @@ public class Monster3DAnimController : MonoBehaviour {
 		
 		if (animation.IsPlaying(name) )
 			
-			transform.Translate(clip2Play.speed*distance*Time.deltaTime,0,0);
+			transform.Translate(animation[name].speed*distance*Time.deltaTime,0,0);
 	}
 	
 	void DefaultIdle(float speed) //animation trigger

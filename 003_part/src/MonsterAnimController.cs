@@ -160,8 +160,8 @@ public class MonsterAnimController : MonoBehaviour {
                     
                     do
                     {
-                        // Always index 3; the loop ends only when holder[3] is not 3.
-                        holderIndex = Random.Range(3,3); // randomize the hold array for randomized animations.
+                        // Any slot; the loop ends at the first pick whose clip is not 3.
+                        holderIndex = Random.Range(0,holder.Length); // randomize the hold array for randomized animations.
                         nextClip = holder[holderIndex];
                     } while (nextClip == 3);
                     
@@ -232,21 +232,22 @@ public class MonsterAnimController : MonoBehaviour {
                     ballPosX = spritePosX + -0.8f;
             
                 // Scans five slots: 1 aims at targets[i] and 2 at playerTargets[i]; each hit
-                // overwrites the same LockOn, so the last marked slot sets the aim.
+                // overwrites the same hand's LockOn, so the last marked slot sets the aim.
+                LockOn hand = (frameEvent == 2 ? leftHand : rightHand).GetComponent("LockOn") as LockOn;
                 for (i = 0; i < 5; i++)
                 {
                     if (balls[i] == 1)
                     {
-                        (leftHand.GetComponent("LockOn") as LockOn).throwStrength = this.throwStrength;
-                        (leftHand.GetComponent("LockOn") as LockOn).player = targets[i];
+                        hand.throwStrength = this.throwStrength;
+                        hand.player = targets[i];
                         audio.PlayOneShot(monsterThrow, 1.0f);
-                        (leftHand.GetComponent("LockOn") as LockOn).makeBall = 1;
+                        hand.makeBall = 1;
                     } else if (balls[i] == 2)
                     {
-                        (leftHand.GetComponent("LockOn") as LockOn).throwStrength = this.throwStrength;
-                        (leftHand.GetComponent("LockOn") as LockOn).player = playerTargets[i];
+                        hand.throwStrength = this.throwStrength;
+                        hand.player = playerTargets[i];
                         audio.PlayOneShot(monsterThrow, 1.0f);
-                        (leftHand.GetComponent("LockOn") as LockOn).makeBall = 1;
+                        hand.makeBall = 1;
                     }
                         
                 }

@@ -180,7 +180,9 @@ public class SSMenuManager : MonoBehaviour
         if (quickLaunch)
         {
             BringInPanel(loaderscreen, false);
-            SSGameLauncher.QuickLaunch();
+            // The GM load screen launches the level itself (DisplayGMLoader).
+            if (loaderscreen != "Panel GM LoadScreen")
+                SSGameLauncher.QuickLaunch();
         }
         else
         {

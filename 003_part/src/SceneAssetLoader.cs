@@ -11,7 +11,7 @@ public class SceneAssetLoader : MonoBehaviour {
     public AssetBundle assetBundle;
     public float Progress;
     public WWW download;
-    public bool Ready = true;
+    public bool Ready = false;
 
     public bool RunOnStart = true;
 
@@ -31,8 +31,8 @@ public class SceneAssetLoader : MonoBehaviour {
 
     void Start()
     {
-        Ready = true;
-        SceneAssetList[PackageName] = true;
+        if (RunOnStart)
+            StartCoroutine(DownloadAndCache());
     }
 
     IEnumerator DownloadAndCache()
@@ -72,5 +72,6 @@ public class SceneAssetLoader : MonoBehaviour {
                 CallbackObject.SendMessage("SceneAssetLoaded", SendMessageOptions.DontRequireReceiver);
             }
         }
+        download.Dispose();
     }
 }
