@@ -132,9 +132,9 @@ public class GameMenuManager : MonoBehaviour
 			}
 		}
 		
-		// In "phase1" PowerUpText keeps the speed count; the ice-ball label always shows the stored
-		// ice-ball count.
-		_Instance.IceballCountText.Text = cosmetics.ToString();
+		// In "phase1" PowerUpText keeps the speed count, so the ice-ball label shows the stored
+		// count itself; otherwise it is copied from PowerUpText.
+		_Instance.IceballCountText.Text = _Instance._mode == "phase1" ? cosmetics.ToString() : _Instance.PowerUpText.Text;
 
 	}
 	
