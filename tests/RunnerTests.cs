@@ -19,8 +19,11 @@ public class RunnerTests : SceneTest
 		Start("TrunkerDunker");
 		if (!tutorials) foreach (string k in Tutorials) PlayerPrefs.SetInt(k, 1);
 		Run("frames 61");
-		Runner.position = new Vector3(0, 0, Engine.Find(obj).transform.position.z - before);
+		PlaceBefore(obj, before);
 	}
+
+	// The runner `before` units short of obj.
+	static void PlaceBefore(string obj, float before = 2) => Runner.position = new Vector3(0, 0, Engine.Find(obj).transform.position.z - before);
 
 	[Fact]
 	public void LowBarHitsARunnerWhoDoesNotDuckOnceAndScoresOneWhoDoes()
@@ -37,7 +40,7 @@ public class RunnerTests : SceneTest
 		Assert.Equal("0", Text("CurrentScore"));
 		// Reset for a later pass, the bar keeps its depth and hits again.
 		Get<TdObstacle>("Low Bar").ResetGame();
-		Runner.position = new Vector3(0, 0, Engine.Find("Low Bar").transform.position.z - 2);
+		PlaceBefore("Low Bar");
 		Run("frames 12");
 		Assert.Equal(0.5f, Get<BoxCollider>("Low Bar/Strike").size.z);
 		Run("frames 180");
@@ -67,7 +70,7 @@ public class RunnerTests : SceneTest
 		Assert.True(Runner.position.z > z + 5);
 		Assert.Equal(1, PlayerPrefs.GetInt("TdTutorialDuck"));
 		Get<TdObstacle>("Low Bar").ResetGame();
-		Runner.position = new Vector3(0, 0, Engine.Find("Low Bar").transform.position.z - 2);
+		PlaceBefore("Low Bar");
 		Run("frames 180");
 		Assert.Equal(90, TdRunner.Health);
 	}
@@ -162,7 +165,7 @@ public class RunnerTests : SceneTest
 		// A boosted runner's pass is quick too, and the ball is back before the runner is past the friend.
 		RunTo("Speed Boost", 2);
 		Run("frames 18");
-		Runner.position = new Vector3(0, 0, Engine.Find("Pass Gate").transform.position.z - 2);
+		PlaceBefore("Pass Gate");
 		Run("frames 70\nkey space\nframes 1\nrelease space\nframes 20");
 		Assert.Equal("Avatar", Engine.Find("Ball").transform.parent?.name);
 	}
@@ -198,7 +201,7 @@ public class RunnerTests : SceneTest
 		Assert.Equal((TdRunner.State.Run, 0f, "LookTarget", true), (TdRunner.CurrentState, Runner.position.y, cam.target.name, cam.smooth));
 		// Reset for a later pass, a second dunk plays its effect and hands control back too.
 		Get<TdDunkChance>("Dunk Chance").ResetGame();
-		Runner.position = new Vector3(0, 0, Engine.Find("Dunk Chance").transform.position.z - 2);
+		PlaceBefore("Dunk Chance");
 		Run("frames 80\nswipe up\nframes 86");
 		Assert.Equal(3, Screen.ToString().Split("[effect] Dunk Effect").Length);
 		Assert.Equal((TdRunner.State.Run, "LookTarget"), (TdRunner.CurrentState, cam.target.name));
@@ -232,7 +235,7 @@ public class RunnerTests : SceneTest
 
 	void Pass(string powerup)
 	{
-		Runner.position = new Vector3(0, 0, Engine.Find(powerup).transform.position.z - 2);
+		PlaceBefore(powerup);
 		Run("frames 18");
 	}
 
